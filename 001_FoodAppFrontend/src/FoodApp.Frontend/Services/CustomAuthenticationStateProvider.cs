@@ -1,0 +1,44 @@
+using System.Security.Claims;
+using FoodApp.Shared.Dto;
+using Microsoft.AspNetCore.Components.Authorization;
+using System.IdentityModel.Tokens.Jwt;
+
+namespace FoodApp.Frontend.Services;
+public class CustomAuthenticationStateProvider : AuthenticationStateProvider
+{
+    private AuthenticationState authenticationState;
+
+    public CustomAuthenticationStateProvider(AuthenticationService service)
+    {
+        authenticationState = new AuthenticationState(service.CurrentUser);
+        service.UserChanged += (newUser) =>
+        {
+            authenticationState = new AuthenticationState(newUser);
+            NotifyAuthenticationStateChanged(Task.FromResult(new AuthenticationState(newUser)));
+        };
+    }
+
+    public override Task<AuthenticationState> GetAuthenticationStateAsync()
+    {
+        return Task.FromResult(authenticationState);
+    }
+
+    public void SetIdentity(UserAuthDto userMongo)
+    {
+        var identity = DecodeJwt(userMongo.AuthToken);
+        NotifyAuthenticationStateChanged(Task.FromResult(new AuthenticationState(identity)));
+    }
+
+    private static ClaimsPrincipal DecodeJwt(string jwt)
+    {
+        var handler = new JwtSecurityTokenHandler();
+        var token = handler.ReadJwtToken(jwt);
+        var identity = new ClaimsIdentity(token.Claims, "jwt");
+        return new(identity);
+    }
+
+    public void LogoutUser()
+    {
+        NotifyAuthenticationStateChanged(Task.FromResult(new AuthenticationState(new ClaimsPrincipal())));
+    }
+}

@@ -1,0 +1,8 @@
+using Microsoft.AspNetCore.Components;
+
+namespace FoodApp.Frontend.Components.General;
+
+public partial class PageToolbar : ComponentBase
+{
+    [Parameter] public RenderFragment ChildContent { get; set; }
+}

@@ -1,0 +1,14 @@
+namespace FoodApp.Shared.Enums
+{
+    public enum BodyMeasureType
+    {
+        Weight,
+        Height,
+        Belly,
+        Waist,
+        Hip,
+        Chest,
+        Arm,
+        Leg
+    }
+}

@@ -1,0 +1,9 @@
+namespace FoodApp.Shared.Enums
+{
+    public enum FileType
+    {
+        MainImage,
+        Image,
+        Document
+    }
+}

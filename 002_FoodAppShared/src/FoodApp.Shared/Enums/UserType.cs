@@ -1,0 +1,8 @@
+namespace FoodApp.Shared.Enums
+{
+    public enum UserType
+    {
+        Admin,
+        User
+    }
+}
