@@ -44,7 +44,7 @@ public class ListIngredients: ComponentBase
     
     private async Task UpdateIngredient(Ingredient contextItem)
     {
-        Ingredient newIngredient = await Dialogs.ShowEditIngredientDialog(UserContext, DialogService, contextItem);
+        Ingredient newIngredient = await Services.Dialogs.ShowEditIngredientDialog(UserContext, DialogService, contextItem);
         if (newIngredient != null)
         {
             Ingredient old = await Hubs.Kitchens.SaveIngredient(UserContext, newIngredient);
@@ -68,7 +68,7 @@ public class ListIngredients: ComponentBase
     
     private async Task AddIngredient()
     {
-        Ingredient? newIngredient = await Dialogs.ShowEditIngredientDialog(UserContext, DialogService, new ()
+        Ingredient? newIngredient = await Services.Dialogs.ShowEditIngredientDialog(UserContext, DialogService, new ()
         {
             KitchenId = KitchenId
         });
@@ -100,14 +100,14 @@ public class ListIngredients: ComponentBase
     
     private async Task FixIngredients()
     {
-        await Dialogs.ShowFixIngredientsDialog(UserContext, DialogService, KitchenId, Ingredients);
+        await Services.Dialogs.ShowFixIngredientsDialog(UserContext, DialogService, KitchenId, Ingredients);
         
         await SavedCallback(null, OperationType.Import);
     }
 
     private async Task SearchIngredientsAtIga()
     {
-        Ingredient ingredient = await Dialogs.ShowSearchIgaDialog(UserContext, DialogService, KitchenId, null);
+        Ingredient ingredient = await Services.Dialogs.ShowSearchIgaDialog(UserContext, DialogService, KitchenId, null);
 
         if (ingredient != null)
         {
@@ -121,7 +121,7 @@ public class ListIngredients: ComponentBase
     
     private async Task UpdateIngredientFromIga(Ingredient ingredient)
     {
-        Ingredient newIngredient = await Dialogs.ShowSearchIgaDialog(UserContext, DialogService, KitchenId, ingredient.Name);
+        Ingredient newIngredient = await Services.Dialogs.ShowSearchIgaDialog(UserContext, DialogService, KitchenId, ingredient.Name);
 
         if (newIngredient != null)
         {

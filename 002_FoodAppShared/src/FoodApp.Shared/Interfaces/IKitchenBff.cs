@@ -4,7 +4,6 @@ using FoodApp.Shared.Entities;
 using FoodApp.Shared.Enums;
 using System.Text.Json;
 using System.Threading.Tasks;
-using FoodApp.Shared.Services;
 
 namespace FoodApp.Shared.Interfaces;
 

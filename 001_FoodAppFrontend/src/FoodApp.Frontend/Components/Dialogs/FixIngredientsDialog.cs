@@ -2,7 +2,6 @@ using Blazor.Analytics;
 using FoodApp.Frontend.Services;
 using FoodApp.Shared.Entities;
 using FoodApp.Shared.Dto;
-using FoodApp.Shared.Helpers;
 using FoodApp.Shared.Interfaces;
 using MudBlazor;
 using FoodApp.Frontend.Components.Dialogs;

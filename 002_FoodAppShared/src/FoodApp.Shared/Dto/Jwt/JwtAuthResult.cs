@@ -1,0 +1,8 @@
+namespace FoodApp.Shared.Dto.Jwt
+{
+    public class JwtAuthResult
+    {
+        public bool IsSuccess { get; set; }
+        public string? Message { get; set; }
+    }
+}

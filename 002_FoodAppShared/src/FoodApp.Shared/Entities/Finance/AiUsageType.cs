@@ -1,0 +1,12 @@
+namespace FoodApp.Shared.Entities.Finance
+{
+    public enum AiUsageType
+    {
+        ImageGeneration,
+        RecipeGeneration,
+        RecipeImportText,
+        RecipeImportImage,
+        UpdateNutritionnalValues,
+        RecipeTranslate,
+    }
+}

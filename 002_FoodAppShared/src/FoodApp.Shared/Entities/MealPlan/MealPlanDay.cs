@@ -1,0 +1,6 @@
+namespace FoodApp.Shared.Entities.MealPlan
+{
+    public class MealPlanDay
+    {
+    }
+}

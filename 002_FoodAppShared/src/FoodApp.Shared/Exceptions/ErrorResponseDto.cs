@@ -1,0 +1,7 @@
+namespace FoodApp.Shared.Exceptions
+{
+    public class ErrorResponseDto
+    {
+        public string Message { get; set; } = "";
+    }
+}
