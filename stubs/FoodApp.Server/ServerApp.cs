@@ -81,17 +81,18 @@ public static class ServerApp
         users.MapGet("GetLanguages", (UserBff bff, Session s) => bff.GetLanguages(s.TryCurrent()!));
         users.MapGet("GetLanguage", (UserBff bff, Session s, string? language) => bff.GetLanguage(s.TryCurrent()!, language ?? "fr"));
         users.MapGet("GetDocumentationSections", (UserBff bff, Session s, string? language) => bff.GetDocumentationSections(s.TryCurrent()!, language ?? "fr"));
-        users.MapGet("GetDocumentationPage", (UserBff bff, Session s, string page, string? language) => bff.GetDocumentationPage(s.TryCurrent()!, page, language ?? "fr"));
+        users.MapGet("GetDocumentationPage", async (UserBff bff, Session s, string page, string? language) =>
+            Results.Json(await bff.GetDocumentationPage(s.TryCurrent()!, page, language ?? "fr")));
     }
 
     private static void MapKitchens(RouteGroupBuilder kitchens)
     {
-        kitchens.MapGet("GetKitchens", (KitchenBff bff, Session s, int? kitchenId) => bff.GetKitchens(s.Current, kitchenId));
+        kitchens.MapGet("GetKitchens", (KitchenBff bff, Session s, string? kitchenId) => bff.GetKitchens(s.Current, Int(kitchenId)));
         kitchens.MapGet("GetKitchenMaster", (KitchenBff bff, Session s, int kitchenId) => bff.GetKitchenMaster(s.Current, kitchenId));
         kitchens.MapGet("GetIngredients", (KitchenBff bff, Session s, int kitchenId) => bff.GetIngredients(s.Current, kitchenId));
-        kitchens.MapGet("GetRecipes", (KitchenBff bff, Session s, int kitchenId, int? recipeId) => bff.GetRecipes(s.Current, kitchenId, recipeId));
+        kitchens.MapGet("GetRecipes", (KitchenBff bff, Session s, int kitchenId, string? recipeId) => bff.GetRecipes(s.Current, kitchenId, Int(recipeId)));
         kitchens.MapGet("GetRecipeMasters", (KitchenBff bff, Session s, int kitchenId) => bff.GetRecipeMasters(s.Current, kitchenId));
-        kitchens.MapGet("GetMenus", (KitchenBff bff, Session s, int kitchenId, int? menuId) => bff.GetMenus(s.Current, kitchenId, menuId));
+        kitchens.MapGet("GetMenus", (KitchenBff bff, Session s, int kitchenId, string? menuId) => bff.GetMenus(s.Current, kitchenId, Int(menuId)));
         kitchens.MapPost("SaveKitchen", (KitchenBff bff, Session s, IKitchenBff.KitchenSaveInput input) => bff.SaveKitchen(s.Current, input));
         kitchens.MapPost("ToggleShareKitchen", (KitchenBff bff, Session s, IKitchenBff.KitchenToggleShareInput input) => bff.ToggleShareKitchen(s.Current, input));
         kitchens.MapGet("GetKitchenShare", (KitchenBff bff, Session s, int kitchenId) => bff.GetKitchenShare(s.Current, kitchenId));
@@ -125,8 +126,8 @@ public static class ServerApp
         kitchens.MapGet("GetIngredientFull", (KitchenBff bff, Session s, int kitchenId, int ingredientId) => bff.GetIngredientFull(s.Current, kitchenId, ingredientId));
         kitchens.MapGet("FillNutritionalValues", (KitchenBff bff, Session s, int kitchenId, int ingredientId) => bff.FillNutritionalValues(s.Current, kitchenId, ingredientId));
         kitchens.MapGet("SearchGroceriesSite", (KitchenBff bff, Session s, string? search, string? site) => bff.SearchGroceriesSite(s.Current, search ?? "", site ?? "iga"));
-        kitchens.MapGet("GetShoppingList", (KitchenBff bff, Session s, int kitchenId, int? recipeId, int? menuId, bool? takeInventoryInfoAccount) =>
-            bff.GetShoppingList(s.Current, kitchenId, recipeId, menuId, takeInventoryInfoAccount ?? true));
+        kitchens.MapGet("GetShoppingList", (KitchenBff bff, Session s, int kitchenId, string? recipeId, string? menuId, bool? takeInventoryInfoAccount) =>
+            bff.GetShoppingList(s.Current, kitchenId, Int(recipeId), Int(menuId), takeInventoryInfoAccount ?? true));
         kitchens.MapGet("GetAiAuditLogs", (KitchenBff bff, Session s) => bff.GetAiAuditLogs(s.Current));
         kitchens.MapPost("GenerateRecipe", (KitchenBff bff, Session s, IKitchenBff.GenerateRecipeInput input) => bff.GenerateRecipe(s.Current, input));
         kitchens.MapPost("FixIngredient", (KitchenBff bff, Session s, IKitchenBff.FixIngredientInput input) => bff.FixIngredient(s.Current, input));
@@ -138,6 +139,9 @@ public static class ServerApp
         trackers.MapGet("GetBodyMeasures", (TrackerBff bff, Session s, string? measureType, string? startDate, string? endDate) =>
             bff.GetBodyMeasures(s.Current, Enum.TryParse<BodyMeasureType>(measureType, out var type) ? type : null, Date(startDate), Date(endDate)));
     }
+
+    // The clients send an empty value for a null id ("kitchenId=").
+    private static int? Int(string? value) => int.TryParse(value, out var id) ? id : null;
 
     private static DateTime? Date(string? value) => DateTime.TryParse(value, System.Globalization.CultureInfo.InvariantCulture, out var date) ? date : null;
 

@@ -224,6 +224,7 @@ public class ListRecipes : ComponentBase
         builder.AddComponentParameter(135, "Groupable", true);
         builder.AddComponentParameter(136, "RowsPerPage", 100);
         builder.AddComponentParameter(137, "EditMode", (DataGridEditMode?)DataGridEditMode.Form);
+        builder.AddComponentParameter(137, "EditTrigger", DataGridEditTrigger.OnRowClick);
         builder.AddComponentParameter(138, "CommittedItemChanges", EventCallback.Factory.Create<Recipe>(this, ItemChanged));
         builder.AddAttribute(139, "Columns", (RenderFragment)RenderColumns);
         builder.AddAttribute(244, "PagerContent", (RenderFragment)(pager =>

@@ -67,6 +67,7 @@ namespace FoodApp.Frontend.Components.Dialogs
                     stack.OpenComponent<MudDataGrid<MenuRecipe>>(6);
                     stack.AddAttribute(7, "Items", menu.MenuRecipes);
                     stack.AddAttribute(8, "EditMode", (DataGridEditMode?)DataGridEditMode.Form);
+                    stack.AddAttribute(8, "EditTrigger", DataGridEditTrigger.OnRowClick);
                     stack.AddAttribute(9, "ReadOnly", false);
                     stack.AddAttribute(10, "Dense", true);
                     stack.AddAttribute(11, "Columns", (RenderFragment)RenderColumns);

@@ -242,6 +242,7 @@ namespace FoodApp.Frontend.Components.Dialogs
             builder.OpenComponent<MudDataGrid<RecipeIngredient>>(0);
             builder.AddAttribute(1, "Items", recipe.RecipeIngredients.OrderBy(x => x.OrderInRecipe));
             builder.AddAttribute(2, "EditMode", (DataGridEditMode?)DataGridEditMode.Form);
+            builder.AddAttribute(2, "EditTrigger", DataGridEditTrigger.OnRowClick);
             builder.AddAttribute(3, "ReadOnly", false);
             builder.AddAttribute(4, "Dense", true);
             builder.AddAttribute(5, "Columns", (RenderFragment)(columns =>
