@@ -20,6 +20,6 @@ public static class BillingStandIn
             <p><a href="/Plans">{WebUtility.HtmlEncode(texts.T("Plans", "fr"))}</a></p>
             </body></html>
             """;
-        return Results.Content(html, "text/html; charset=utf-8", statusCode: 402);
+        return Results.Content(html, "text/html; charset=utf-8");
     }
 }

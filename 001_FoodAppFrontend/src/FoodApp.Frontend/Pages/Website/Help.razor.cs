@@ -16,11 +16,11 @@ public partial class Help
     private string SelectedDocumentation = "";
     protected override async Task OnParametersSetAsync()
     {
-        Sections = await Hubs.Users.GetDocumentationSections(UserContext, UserContext.User.Language);
+        Sections = await Hubs.Users.GetDocumentationSections(UserContext, UserContext.User?.Language);
     }
     private async Task SelectSection(string section)
     {
-        SelectedDocumentation = await Hubs.Users.GetDocumentationPage(UserContext, section, UserContext.User.Language);
+        SelectedDocumentation = await Hubs.Users.GetDocumentationPage(UserContext, section, UserContext.User?.Language);
         StateHasChanged();
     }
 }
