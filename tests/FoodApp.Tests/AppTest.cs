@@ -13,7 +13,10 @@ using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.Extensions.DependencyInjection;
 using System.Net.Http.Json;
+using Microsoft.Extensions.Caching.Memory;
+using MudBlazor;
 using MudBlazor.Services;
+using System.Net;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -72,6 +75,43 @@ public abstract class AppTest : BunitContext, IDisposable
 
     protected UserContext UserContext => Services.GetRequiredService<UserContext>();
 
+    protected static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+    /// <summary>The app's own clients, for what a test sets up before the job it tries.</summary>
+    protected async Task<Hubs> Clients()
+    {
+        var hubs = new Hubs(Navigation, UserContext, Services.GetRequiredService<IMemoryCache>(), Services.GetRequiredService<ISnackbar>());
+        await hubs.Initialize();
+        return hubs;
+    }
+
+    protected static string Text(IRenderedComponent<App> cut) => WebUtility.HtmlDecode(cut.Markup);
+
+    protected static void Shows(IRenderedComponent<App> cut, string text) => cut.WaitForAssertion(() => Assert.Contains(text, Text(cut)), Wait);
+
+    /// <summary>The input of the field with that label.</summary>
+    protected static AngleSharp.Dom.IElement Field(IRenderedComponent<App> cut, string label, string scope = "")
+    {
+        AngleSharp.Dom.IElement? input = null;
+        cut.WaitForAssertion(() => input = cut.FindAll(scope + " .mud-input-control")
+            .First(c => WebUtility.HtmlDecode(c.QuerySelector("label")?.TextContent ?? "").Trim().TrimEnd('*') == label).QuerySelector("input"), Wait);
+        return input!;
+    }
+
+    /// <summary>Opens a MudSelect and picks the item with that text.</summary>
+    protected static void Pick(IRenderedComponent<App> cut, string select, string item)
+    {
+        cut.WaitForElement(select + " div.mud-input-control.mud-select").Click();
+        cut.WaitForAssertion(() => cut.FindAll(".mud-popover-open .mud-list-item").First(i => WebUtility.HtmlDecode(i.TextContent).Trim() == item).Click(), Wait);
+    }
+
+    /// <summary>The buttons of the page that are not in the app bar (the add button of a toolbar has no text).</summary>
+    protected static AngleSharp.Dom.IElement Fab(IRenderedComponent<App> cut, int index = 0) =>
+        cut.FindAll("button.mud-fab").Where(b => b.Closest("header") == null).ElementAt(index);
+
+    protected static void Click(IRenderedComponent<App> cut, string text, string scope = "") =>
+        cut.WaitForAssertion(() => cut.FindAll(scope + " button").First(b => WebUtility.HtmlDecode(b.TextContent).Trim() == text && !b.HasAttribute("disabled")).Click(), Wait);
+
     protected IRenderedComponent<App> RenderApp(string path)
     {
         Navigation.NavigateTo(path);
@@ -96,13 +136,18 @@ public abstract class AppTest : BunitContext, IDisposable
     {
         email ??= await NewUser(password);
         var cut = RenderApp("/User/Login");
+        LogIn(cut, email, password);
+        Go(path);
+        return cut;
+    }
+
+    protected void LogIn(IRenderedComponent<App> cut, string email, string password)
+    {
         cut.WaitForElement("input[type=password]");
         cut.FindAll("input")[^2].Change(email);
         cut.Find("input[type=password]").Input(password);
         cut.FindAll("button").First(b => b.TextContent.Trim() == "Connexion").Click();
         try { cut.WaitForAssertion(() => Assert.NotNull(UserContext.User), TimeSpan.FromSeconds(10)); }
         catch { Console.WriteLine(cut.Markup); throw; }
-        Go(path);
-        return cut;
     }
 }
