@@ -85,6 +85,18 @@ public abstract class AppTest : BunitContext, IDisposable
         return hubs;
     }
 
+    /// <summary>A kitchen of the logged-in user with ingredients, each "name:quantity type:stock:grams per cup".</summary>
+    protected async Task<FoodApp.Shared.Entities.Kitchen> KitchenWith(params (string Name, FoodApp.Shared.Enums.QuantityType Type, decimal Stock, decimal GramsPerCup)[] ingredients)
+    {
+        var hubs = await Clients();
+        var kitchen = await hubs.Kitchens.SaveKitchen(UserContext, new IKitchenBff.KitchenSaveInput(null, [], "Chez Marie"));
+        kitchen.Ingredients = new();
+        foreach (var (name, type, stock, gramsPerCup) in ingredients)
+            kitchen.Ingredients.Add(await hubs.Kitchens.SaveIngredient(UserContext, new FoodApp.Shared.Entities.Ingredient
+                { KitchenId = kitchen.Id, Name = name, Category = "Épicerie", QuantityType = type, QuantityInStock = stock, GramsPerCup = gramsPerCup }));
+        return kitchen;
+    }
+
     protected static string Text(IRenderedComponent<App> cut) => WebUtility.HtmlDecode(cut.Markup);
 
     protected static void Shows(IRenderedComponent<App> cut, string text) => cut.WaitForAssertion(() => Assert.Contains(text, Text(cut)), Wait);
