@@ -5,6 +5,7 @@ using FoodApp.Frontend;
 using FoodApp.Frontend.Services;
 using FoodApp.Server;
 using FoodApp.Shared.Dto;
+using FoodApp.Shared.Entities;
 using FoodApp.Shared.Interfaces;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components;
@@ -86,13 +87,13 @@ public abstract class AppTest : BunitContext, IDisposable
     }
 
     /// <summary>A kitchen of the logged-in user with ingredients, each "name:quantity type:stock:grams per cup".</summary>
-    protected async Task<FoodApp.Shared.Entities.Kitchen> KitchenWith(params (string Name, FoodApp.Shared.Enums.QuantityType Type, decimal Stock, decimal GramsPerCup)[] ingredients)
+    protected async Task<Kitchen> KitchenWith(params (string Name, FoodApp.Shared.Enums.QuantityType Type, decimal Stock, decimal GramsPerCup)[] ingredients)
     {
         var hubs = await Clients();
         var kitchen = await hubs.Kitchens.SaveKitchen(UserContext, new IKitchenBff.KitchenSaveInput(null, [], "Chez Marie"));
         kitchen.Ingredients = new();
         foreach (var (name, type, stock, gramsPerCup) in ingredients)
-            kitchen.Ingredients.Add(await hubs.Kitchens.SaveIngredient(UserContext, new FoodApp.Shared.Entities.Ingredient
+            kitchen.Ingredients.Add(await hubs.Kitchens.SaveIngredient(UserContext, new Ingredient
                 { KitchenId = kitchen.Id, Name = name, Category = "Épicerie", QuantityType = type, QuantityInStock = stock, GramsPerCup = gramsPerCup }));
         return kitchen;
     }
@@ -109,6 +110,17 @@ public abstract class AppTest : BunitContext, IDisposable
             .First(c => WebUtility.HtmlDecode(c.QuerySelector("label")?.TextContent ?? "").Trim().TrimEnd('*') == label).QuerySelector("input"), Wait);
         return input!;
     }
+
+    /// <summary>Turns on the switch or check box with that label.</summary>
+    protected static void Check(IRenderedComponent<App> cut, string label) =>
+        cut.WaitForAssertion(() => cut.FindAll("label").First(l => WebUtility.HtmlDecode(l.TextContent).Trim() == label && l.QuerySelector("input") != null)
+            .QuerySelector("input")!.Change(true), Wait);
+
+    protected static Recipe RecipeOf(Kitchen kitchen, string name, params (Ingredient Ingredient, decimal Quantity, FoodApp.Shared.Enums.QuantityType Type)[] lines) => new()
+    {
+        KitchenId = kitchen.Id, Name = name, NumberOfPortions = 4,
+        RecipeIngredients = lines.Select((l, i) => new RecipeIngredient { IngredientId = l.Ingredient.Id, Quantity = l.Quantity, QuantityType = l.Type, OrderInRecipe = i + 1 }).ToList(),
+    };
 
     /// <summary>Opens a MudSelect and picks the item with that text.</summary>
     protected static void Pick(IRenderedComponent<App> cut, string select, string item)

@@ -8,12 +8,6 @@ namespace FoodApp.Tests;
 
 public class IngredientTests : AppTest
 {
-    private static Recipe RecipeOf(Kitchen kitchen, string name, params (Ingredient Ingredient, decimal Quantity, QuantityType Type)[] lines) => new()
-    {
-        KitchenId = kitchen.Id, Name = name, NumberOfPortions = 4,
-        RecipeIngredients = lines.Select((l, i) => new RecipeIngredient { IngredientId = l.Ingredient.Id, Quantity = l.Quantity, QuantityType = l.Type, OrderInRecipe = i + 1 }).ToList(),
-    };
-
     [Fact]
     public async Task Ingredients_AddEditInTheGridAndDelete()
     {

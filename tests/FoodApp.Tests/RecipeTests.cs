@@ -1,0 +1,86 @@
+using Bunit;
+using FoodApp.Shared.Entities;
+using FoodApp.Shared.Enums;
+
+namespace FoodApp.Tests;
+
+public class RecipeTests : AppTest
+{
+    [Fact]
+    public async Task Recipes_AddEditAndDelete()
+    {
+        var cut = await LoggedIn("/");
+        var kitchen = await KitchenWith(("Farine", QuantityType.Kg, 2, 125), ("Sucre", QuantityType.Gram, 500, 200));
+        var cake = await (await Clients()).Kitchens.SaveRecipe(UserContext,
+            RecipeOf(kitchen, "Gâteau", (kitchen.Ingredients[0], 2, QuantityType.Cup), (kitchen.Ingredients[1], 100, QuantityType.Gram)));
+        Go($"/Kitchen/{kitchen.Id}/Recipes");
+        cut.WaitForAssertion(() => Fab(cut).Click(), Wait);
+        Field(cut, "Nom", ".mud-dialog").Change("Tarte");
+        Click(cut, "Ajouter", ".mud-dialog-actions");
+        Shows(cut, "Tarte");
+        Assert.Contains(TestServer.Store.Recipes, r => r.KitchenId == kitchen.Id && r.Name == "Tarte");
+
+        // Edit the cake: new name, and its first line deleted (the dialog marks it with a quantity of -1).
+        cut.FindAll(".mud-paper").Last(p => p.TextContent.Contains("Gâteau")).QuerySelectorAll("button").First(b => b.TextContent.Trim() == "Modifier").Click();
+        Field(cut, "Nom", ".mud-dialog").Change("Gâteau au sucre");
+        cut.WaitForAssertion(() => cut.FindAll(".mud-dialog tbody tr")[0].QuerySelectorAll("td").Last().QuerySelector("button")!.Click(), Wait);
+        Click(cut, "Modifier", ".mud-dialog-actions");
+        Shows(cut, "Gâteau au sucre");
+        var stored = TestServer.Store.Recipes.Single(r => r.Id == cake.Id);
+        Assert.Equal(kitchen.Ingredients[1].Id, stored.RecipeIngredients.Single().IngredientId);
+
+        cut.FindAll(".mud-paper").Last(p => p.TextContent.Contains("Tarte")).QuerySelectorAll("button").First(b => b.TextContent.Trim() == "Supprimer").Click();
+        Click(cut, "Oui");
+        cut.WaitForAssertion(() => Assert.DoesNotContain(TestServer.Store.Recipes, r => r.KitchenId == kitchen.Id && r.Name == "Tarte"), Wait);
+    }
+
+    [Fact]
+    public async Task Recipes_ImportedFromText()
+    {
+        var cut = await LoggedIn("/");
+        var kitchen = await KitchenWith(("Farine", QuantityType.Kg, 2, 125));
+        Go($"/Kitchen/{kitchen.Id}/Recipes");
+        Click(cut, "Par texte ou URL");
+        cut.WaitForElement(".mud-dialog textarea").Input("Crêpes\n4 portions\n2 tasses farine\n3 oeufs\nMélanger le tout.");
+        Click(cut, "Importer", ".mud-dialog");
+
+        Shows(cut, "Recette Crêpes importée");
+        var recipe = TestServer.Store.Recipes.Single(r => r.KitchenId == kitchen.Id);
+        cut.WaitForAssertion(() => Assert.EndsWith($"/Kitchen/{kitchen.Id}/Recipe/{recipe.Id}", Navigation.Uri), Wait);
+        Assert.Equal("Mélanger le tout.", recipe.Preparation);
+        Assert.Equal(kitchen.Ingredients[0].Id, recipe.RecipeIngredients[0].IngredientId);
+        Assert.Equal((2m, QuantityType.Cup), (recipe.RecipeIngredients[0].Quantity, recipe.RecipeIngredients[0].QuantityType));
+        Assert.Contains(TestServer.Store.Ingredients, i => i.KitchenId == kitchen.Id && i.Name == "Oeufs");
+    }
+
+    [Fact]
+    public async Task RecipePage_MissingIngredientsStockShoppingListAndNutrition()
+    {
+        var cut = await LoggedIn("/");
+        var kitchen = await KitchenWith(("Farine", QuantityType.Kg, 0.1m, 125), ("Sucre", QuantityType.Gram, 500, 200));
+        var hubs = await Clients();
+        kitchen.Ingredients[0].NvCalories = 364;
+        await hubs.Kitchens.SaveIngredient(UserContext, kitchen.Ingredients[0]);
+        var cake = await hubs.Kitchens.SaveRecipe(UserContext,
+            RecipeOf(kitchen, "Gâteau", (kitchen.Ingredients[0], 2, QuantityType.Cup), (kitchen.Ingredients[1], 100, QuantityType.Gram)));
+        Go($"/Kitchen/{kitchen.Id}/Recipe/{cake.Id}");
+        Shows(cut, "2 t");
+        Shows(cut, "100 g");
+
+        Check(cut, "Ingrédients manquants");
+        Click(cut, "-0.15 Kg");
+        cut.WaitForElement(".mud-dialog input").Input("5");
+        Click(cut, "OK", ".mud-dialog");
+        Shows(cut, "Stock de Farine mis à jour");
+        cut.WaitForAssertion(() => Assert.Equal(5m, TestServer.Store.Ingredients.Single(i => i.Id == kitchen.Ingredients[0].Id).QuantityInStock), Wait);
+        Shows(cut, "4.75 Kg");
+
+        Check(cut, "Liste d'épicerie");
+        Shows(cut, "Liste d'épicerie (selon l'inventaire)");
+        Assert.Empty(cut.FindAll("table tbody tr"));
+
+        Check(cut, "Valeurs nutritives");
+        Shows(cut, "1 portions");
+        Shows(cut, "Calories 227.5");
+    }
+}
