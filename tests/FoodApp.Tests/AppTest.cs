@@ -61,6 +61,7 @@ public abstract class AppTest : BunitContext, IDisposable
     protected AppTest()
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
+        JSInterop.Setup<BrowserWindowSize>("mudResizeListener.getBrowserWindowSize").SetResult(new BrowserWindowSize { Width = 1400, Height = 900 });
         Services.AddMudServices();
         Services.AddBlazoredLocalStorage();
         Services.AddMemoryCache();

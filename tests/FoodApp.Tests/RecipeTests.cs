@@ -54,6 +54,52 @@ public class RecipeTests : AppTest
     }
 
     [Fact]
+    public async Task Recipes_SortedSearched_AndRatedInTheGrid()
+    {
+        var cut = await LoggedIn("/");
+        var kitchen = await KitchenWith();
+        var hubs = await Clients();
+        foreach (var (name, rating) in new[] { ("Tarte", 2), ("Gâteau", 5), ("Brioche", 3) })
+            await hubs.Kitchens.SaveRecipe(UserContext, new Recipe { KitchenId = kitchen.Id, Name = name, Category = "Dessert", Rating = rating });
+        Go($"/Kitchen/{kitchen.Id}/Recipes");
+        string[] Cards() => cut.FindAll(".mud-paper h5 a").Select(a => a.TextContent.Trim()).ToArray();
+        cut.WaitForAssertion(() => Assert.Equal(new[] { "Brioche", "Gâteau", "Tarte" }, Cards()), Wait);
+
+        Click(cut, "Alphabétique");
+        cut.WaitForAssertion(() => cut.FindAll(".mud-popover-open .mud-list-item").First(i => i.TextContent.Trim() == "Note").Click(), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(new[] { "Gâteau", "Brioche", "Tarte" }, Cards()), Wait);
+        cut.FindAll("input.mud-input-slot").Last().Change("tar");
+        cut.WaitForAssertion(() => Assert.Equal(new[] { "Tarte" }, Cards()), Wait);
+
+        cut.FindAll(".mud-toggle-item")[0].Click();
+        Click(cut, "Modifier");
+        cut.WaitForAssertion(() => cut.FindAll("tr").First(tr => tr.TextContent.Contains("Brioche")).QuerySelectorAll("td")[1].Click(), Wait);
+        cut.WaitForAssertion(() => cut.FindAll(".mud-dialog .mud-rating-item")[5].Click(), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(6, TestServer.Store.Recipes.Single(r => r.KitchenId == kitchen.Id && r.Name == "Brioche").Rating), Wait);
+    }
+
+    [Fact]
+    public async Task Recipes_ImportedFromImages_AndGenerated()
+    {
+        var cut = await LoggedIn("/");
+        var kitchen = await KitchenWith(("Pommes", QuantityType.Unit, 6, 0));
+        Go($"/Kitchen/{kitchen.Id}/Recipes");
+        Click(cut, "Générer une recette");
+        Assert.Equal("Pommes", cut.WaitForElement(".mud-dialog textarea").GetAttribute("value"));
+        Click(cut, "Générer", ".mud-dialog");
+        Shows(cut, "Poêlée de Pommes");
+        cut.Find(".mud-dialog button[aria-label='Close dialog']").Click();
+
+        Click(cut, "Par image");
+        cut.WaitForComponent<Microsoft.AspNetCore.Components.Forms.InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "tarte-aux-pommes.png"));
+        Click(cut, "Importer", ".mud-dialog");
+        cut.WaitForAssertion(() => Assert.Contains(TestServer.Store.Recipes, r => r.KitchenId == kitchen.Id && r.Name == "Tarte aux pommes"), Wait);
+        var recipe = TestServer.Store.Recipes.Single(r => r.KitchenId == kitchen.Id);
+        cut.WaitForAssertion(() => Assert.EndsWith($"/Kitchen/{kitchen.Id}/Recipe/{recipe.Id}", Navigation.Uri), Wait);
+        Assert.Contains(TestServer.Store.RecipeImages, i => i.RecipeId == recipe.Id);
+    }
+
+    [Fact]
     public async Task RecipePage_MissingIngredientsStockShoppingListAndNutrition()
     {
         var cut = await LoggedIn("/");

@@ -359,7 +359,7 @@ public class ListRecipes : ComponentBase
         builder.OpenComponent<PropertyColumn<Recipe, int>>(191);
         builder.AddComponentParameter(192, "Property", (Expression<Func<Recipe, int>>)(x => x.RecipeIngredients.Count));
         builder.AddComponentParameter(193, "HideSmall", true);
-        builder.AddComponentParameter(194, "editable", "false");
+        builder.AddComponentParameter(194, "editable", false);
         builder.AddComponentParameter(195, "Title", LanguagesExtensions.Txt("Ingredients", UserContext));
         builder.AddComponentParameter(196, "CellStyle", "text-align: center;");
         builder.AddComponentParameter(197, "Filterable", (bool?)false);
@@ -405,7 +405,7 @@ public class ListRecipes : ComponentBase
             builder.AddComponentParameter(217, "Title", LanguagesExtensions.Txt("Actions", UserContext));
             builder.AddComponentParameter(218, "Sortable", (bool?)false);
             builder.AddComponentParameter(219, "Filterable", (bool?)false);
-            builder.AddComponentParameter(220, "editable", "false");
+            builder.AddComponentParameter(220, "editable", false);
             builder.AddComponentParameter(221, "CellTemplate", (RenderFragment<CellContext<Recipe>>)(context => cell =>
             {
                 cell.OpenComponent<MudStack>(222);
