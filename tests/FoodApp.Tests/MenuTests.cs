@@ -55,5 +55,11 @@ public class MenuTests : AppTest
         Shows(cut, "Liste d'épicerie (selon l'inventaire)");
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll("table tbody tr"), tr => tr.TextContent.Contains("Farine") && tr.TextContent.Contains("0.4 kg")), Wait);
         Assert.DoesNotContain(cut.FindAll("table tbody tr"), tr => tr.TextContent.Contains("Sucre"));
+
+        Fab(cut).Click();
+        Field(cut, "Nom", ".mud-dialog").Change("Semaine de fête");
+        Click(cut, "Modifier", ".mud-dialog-actions");
+        Shows(cut, "Menu Semaine de fête modifié");
+        Assert.Equal("Semaine de fête", TestServer.Store.Menus.Single(m => m.Id == menu.Id).Name);
     }
 }

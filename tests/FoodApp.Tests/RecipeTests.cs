@@ -129,4 +129,35 @@ public class RecipeTests : AppTest
         Shows(cut, "1 portions");
         Shows(cut, "Calories 227.5");
     }
+
+    [Fact]
+    public async Task RecipePage_ImageEditAndTranslation()
+    {
+        var cut = await LoggedIn("/");
+        var kitchen = await KitchenWith(("Farine", QuantityType.Kg, 2, 125));
+        var cake = await (await Clients()).Kitchens.SaveRecipe(UserContext,
+            RecipeOf(kitchen, "Gâteau", (kitchen.Ingredients[0], 2, QuantityType.Cup)));
+        Go($"/Kitchen/{kitchen.Id}/Recipe/{cake.Id}");
+        Shows(cut, "2 t");
+
+        cut.WaitForAssertion(() => Fab(cut, 0).Click(), Wait);
+        Click(cut, "Générer une image", ".mud-dialog");
+        cut.WaitForAssertion(() => Assert.Contains(TestServer.Store.RecipeImages, i => i.RecipeId == cake.Id && i.FileName == "Gâteau (Photo).png"), Wait);
+        cut.WaitForComponent<Microsoft.AspNetCore.Components.Forms.InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "gateau.png"));
+        cut.WaitForAssertion(() => Assert.Contains(TestServer.Store.RecipeImages, i => i.RecipeId == cake.Id && i.FileName == "gateau.png"), Wait);
+        Click(cut, "Fermer", ".mud-dialog");
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("img"), img => img.GetAttribute("src") == "data:image/png;base64,AQID"), Wait);
+
+        Fab(cut, 1).Click();
+        Field(cut, "Nom", ".mud-dialog").Change("Gâteau de farine");
+        Click(cut, "Modifier", ".mud-dialog-actions");
+        Shows(cut, "Recette Gâteau de farine modifiée");
+
+        Fab(cut, 2).Click();
+        Pick(cut, ".mud-dialog", "English");
+        Click(cut, "Traduire", ".mud-dialog");
+        Shows(cut, "Recette traduite en en");
+        Shows(cut, "Cake of flour");
+        Assert.Equal("Flour", TestServer.Store.Ingredients.Single(i => i.Id == kitchen.Ingredients[0].Id).Name);
+    }
 }
