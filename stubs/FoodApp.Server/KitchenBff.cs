@@ -422,11 +422,13 @@ public class KitchenBff(Store store, Texts texts, Session session, AiStandIn ai,
         var list = new List<Ingredient>();
         foreach (var (ingredientId, (type, quantity)) in needed)
         {
+            var stored = store.Ingredients.First(i => i.Id == ingredientId);
             var ingredient = new Ingredient();
-            ingredient.MapInput(store.Ingredients.First(i => i.Id == ingredientId));
+            ingredient.MapInput(stored);
             ingredient.QuantityType = type;
             ingredient.RequiredQuantity = quantity;
-            if (takeInventoryInfoAccount && ingredient.QuantityType == store.Ingredients.First(i => i.Id == ingredientId).QuantityType)
+            // The stock is in the ingredient's own unit: it only counts when the need is in that unit too.
+            if (takeInventoryInfoAccount && type == stored.QuantityType)
                 ingredient.RequiredQuantity -= ingredient.QuantityInStock ?? 0;
             if (ingredient.RequiredQuantity > 0)
                 list.Add(ingredient);
