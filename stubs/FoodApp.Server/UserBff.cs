@@ -175,7 +175,6 @@ public class UserBff(Store store, Auth auth, Texts texts, Session session) : IUs
         if (user == null)
             return Task.FromResult(new UserDto { IsVerified = false, DisplayName = T("InvalidVerificationCode") });
         user.IsVerified = true;
-        user.VerificationCode = null;
         return Task.FromResult(user.ToDto());
     }
 

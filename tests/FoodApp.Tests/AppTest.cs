@@ -43,8 +43,12 @@ public class ServerNavigationManager : NavigationManager
 {
     public ServerNavigationManager(string baseUri) => Initialize(baseUri, baseUri);
 
+    /// <summary>Whether the last navigation asked the browser for a full page load.</summary>
+    public bool ForceLoaded { get; private set; }
+
     protected override void NavigateToCore(string uri, NavigationOptions options)
     {
+        ForceLoaded = options.ForceLoad;
         Uri = ToAbsoluteUri(uri).ToString();
         NotifyLocationChanged(false);
     }

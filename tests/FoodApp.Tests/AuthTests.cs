@@ -22,8 +22,9 @@ public class AuthTests : AppTest
         cut.WaitForAssertion(() => Assert.EndsWith("/User/Login?accountCreated=true", Navigation.Uri), Wait);
         Shows(cut, "Votre compte est créé");
 
+        // The link opens the app anew, whose start-up renders the page more than once.
         Go("/User/VerifyEmail/" + StoredUser(email).VerificationCode);
-        Shows(cut, "Merci d'avoir vérifié votre courriel");
+        Shows(Render<App>(), "Merci d'avoir vérifié votre courriel");
         Assert.True(StoredUser(email).IsVerified);
     }
 
@@ -44,6 +45,8 @@ public class AuthTests : AppTest
 
         Go("/User/Logout");
         cut.WaitForAssertion(() => Assert.EndsWith("/User/Login", Navigation.Uri), Wait);
+        // The page is loaded again, so that the app starts signed out.
+        Assert.True(((ServerNavigationManager)Navigation).ForceLoaded);
         Assert.Null(UserContext.User);
         Assert.Contains(JSInterop.Invocations, i => i.Identifier == "localStorage.removeItem");
     }

@@ -13,6 +13,7 @@ public class IngredientTests : AppTest
     {
         var cut = await LoggedIn("/");
         var kitchen = await KitchenWith();
+        await (await Clients()).Kitchens.SaveIngredient(UserContext, new Ingredient { KitchenId = kitchen.Id, Name = "Sel" });
         Go($"/Kitchen/{kitchen.Id}/Ingredients");
         cut.WaitForAssertion(() => Fab(cut).Click(), Wait);
         Field(cut, "Nom", ".mud-dialog").Change("Farine");
@@ -21,15 +22,22 @@ public class IngredientTests : AppTest
         Pick(cut, ".mud-dialog", "Kilogramme");
         Click(cut, "Ajouter", ".mud-dialog");
         Shows(cut, "Ingrédient Farine ajouté");
-        var farine = TestServer.Store.Ingredients.Single(i => i.KitchenId == kitchen.Id);
+        var farine = TestServer.Store.Ingredients.Single(i => i.KitchenId == kitchen.Id && i.Name == "Farine");
         Assert.Equal((QuantityType.Kg, 2m), (farine.QuantityType!.Value, farine.QuantityInStock!.Value));
 
+        // The search passes over Sel, which has no category; the pencil dialog's Annuler leaves the row as it was.
+        cut.Find("input[placeholder=Rechercher]").Input("farine");
+        cut.WaitForAssertion(() => Assert.DoesNotContain(cut.FindAll("td"), td => td.TextContent.Trim() == "Sel"), Wait);
+        cut.FindAll("td button.mud-icon-button")[0].Click();
+        Field(cut, "Coût", ".mud-dialog").Change("9.99");
+        Click(cut, "Annuler", ".mud-dialog");
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".mud-dialog")), Wait);
+        Assert.DoesNotContain(cut.FindAll("td"), td => td.TextContent.Trim() == "9.99");
+
+        // The row form saves with its optional numbers (cost, grams and units per cup) left empty.
         Click(cut, "Modifier");
         cut.WaitForAssertion(() => cut.FindAll("td").First(td => td.TextContent.Trim() == "Épicerie").Click(), Wait);
         Field(cut, "Quantité en stock", ".mud-dialog").Change("3");
-        // Every column of MudBlazor's edit form is required.
-        foreach (var column in new[] { "Coût", "Grammes par tasse", "Unités par tasse" })
-            Field(cut, column, ".mud-dialog").Change("1");
         Click(cut, "Save", ".mud-dialog");
         cut.WaitForAssertion(() => Assert.Equal(3m, farine.QuantityInStock), Wait);
 
@@ -88,8 +96,10 @@ public class IngredientTests : AppTest
         var cut = await LoggedIn("/");
         var kitchen = await KitchenWith(("Farine", QuantityType.Kg, 2, 125));
         var recipe = await (await Clients()).Kitchens.SaveRecipe(UserContext, RecipeOf(kitchen, "Crêpes", (kitchen.Ingredients[0], 1, QuantityType.Cup)));
+        TestServer.Store.Ingredients.Single(i => i.Id == kitchen.Ingredients[0].Id).CostPerQuantityType = 0.0024m;
         Go($"/Kitchen/{kitchen.Id}/Ingredient/{kitchen.Ingredients[0].Id}");
         Shows(cut, "Crêpes");
+        Shows(cut, "Coût: 0.0024");
         Assert.Contains(cut.FindAll("a"), a => a.GetAttribute("href") == $"/Kitchen/{kitchen.Id}/Recipe/{recipe.Id}");
 
         Click(cut, "Remplir les valeurs nutritives");

@@ -20,14 +20,17 @@ public class RecipeTests : AppTest
         Shows(cut, "Tarte");
         Assert.Contains(TestServer.Store.Recipes, r => r.KitchenId == kitchen.Id && r.Name == "Tarte");
 
-        // Edit the cake: new name, and its first line deleted (the dialog marks it with a quantity of -1).
+        // Edit the cake: new name, its first line deleted (the dialog marks it with a quantity of -1), its second line edited in its cells.
         cut.FindAll(".mud-paper").Last(p => p.TextContent.Contains("Gâteau")).QuerySelectorAll("button").First(b => b.TextContent.Trim() == "Modifier").Click();
         Field(cut, "Nom", ".mud-dialog").Change("Gâteau au sucre");
         cut.WaitForAssertion(() => cut.FindAll(".mud-dialog tbody tr")[0].QuerySelectorAll("td").Last().QuerySelector("button")!.Click(), Wait);
+        cut.FindAll(".mud-dialog tbody tr")[1].QuerySelectorAll("td")[0].QuerySelector("input")!.Change("Sec");
+        cut.FindAll(".mud-dialog tbody tr")[1].QuerySelectorAll("td")[3].QuerySelector("input")!.Change("150");
+        Pick(cut, ".mud-dialog tbody tr:nth-child(2) td[data-label=Unité]", "Kilogramme");
         Click(cut, "Modifier", ".mud-dialog-actions");
         Shows(cut, "Gâteau au sucre");
-        var stored = TestServer.Store.Recipes.Single(r => r.Id == cake.Id);
-        Assert.Equal(kitchen.Ingredients[1].Id, stored.RecipeIngredients.Single().IngredientId);
+        var line = TestServer.Store.Recipes.Single(r => r.Id == cake.Id).RecipeIngredients.Single();
+        Assert.Equal((kitchen.Ingredients[1].Id, "Sec", 150m, QuantityType.Kg), (line.IngredientId, line.Section, line.Quantity, line.QuantityType));
 
         cut.FindAll(".mud-paper").Last(p => p.TextContent.Contains("Tarte")).QuerySelectorAll("button").First(b => b.TextContent.Trim() == "Supprimer").Click();
         Click(cut, "Oui");

@@ -48,7 +48,7 @@ namespace __Blazor.FoodApp.Frontend.Components.ListIngredients
         {
             __builder.OpenComponent<PropertyColumn<T, TProperty>>(seq);
             __builder.AddComponentParameter(__seq0, "Property", __arg0);
-            __builder.AddComponentParameter(__seq1, "HideSmall", __arg1);
+            __builder.AddComponentParameter(__seq1, "Required", __arg1);
             __builder.AddComponentParameter(__seq2, "Title", __arg2);
             __builder.AddComponentParameter(__seq3, "Groupable", __arg3);
             __builder.CloseComponent();

@@ -38,7 +38,7 @@ public class ListIngredients: ComponentBase
         {
             return search == ""
                 ? Ingredients
-                : Ingredients.Where(x => x.Name.Contains(search, StringComparison.OrdinalIgnoreCase) || x.Category.Contains(search, StringComparison.OrdinalIgnoreCase)).ToList();
+                : Ingredients.Where(x => x.Name.Contains(search, StringComparison.OrdinalIgnoreCase) || x.Category?.Contains(search, StringComparison.OrdinalIgnoreCase) == true).ToList();
         }
     }
     

@@ -84,7 +84,9 @@ namespace FoodApp.Frontend.Services
             string title = contextItem.Id == 0 ? FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("AddIngredient", userContext) : FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("ModifyIngredient", userContext);
             DialogOptions options = new DialogOptions { FullWidth = true };
             DialogParameters<EditIngredientDialog> parameters = new DialogParameters<EditIngredientDialog>();
-            parameters.Add(x => x.ingredient, contextItem);
+            var ingredientCopy = new Ingredient();
+            ingredientCopy.MapInput(contextItem);
+            parameters.Add(x => x.ingredient, ingredientCopy);
             IDialogReference dialog = await dialogService.ShowAsync<EditIngredientDialog>(title, parameters, options);
             DialogResult result = await dialog.Result;
             if (result.Canceled) return null;

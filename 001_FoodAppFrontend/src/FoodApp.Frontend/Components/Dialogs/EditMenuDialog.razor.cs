@@ -66,8 +66,7 @@ namespace FoodApp.Frontend.Components.Dialogs
 
                     stack.OpenComponent<MudDataGrid<MenuRecipe>>(6);
                     stack.AddAttribute(7, "Items", menu.MenuRecipes);
-                    stack.AddAttribute(8, "EditMode", (DataGridEditMode?)DataGridEditMode.Form);
-                    stack.AddAttribute(8, "EditTrigger", DataGridEditTrigger.OnRowClick);
+                    stack.AddAttribute(8, "EditMode", (DataGridEditMode?)DataGridEditMode.Cell);
                     stack.AddAttribute(9, "ReadOnly", false);
                     stack.AddAttribute(10, "Dense", true);
                     stack.AddAttribute(11, "Columns", (RenderFragment)RenderColumns);
@@ -99,6 +98,7 @@ namespace FoodApp.Frontend.Components.Dialogs
             columns.AddAttribute(1, "Property", (Expression<Func<MenuRecipe, int>>)(x => x.RecipeId));
             columns.AddAttribute(2, "Title", LanguagesExtensions.Txt("Recipe", UserContext));
             columns.AddAttribute(3, "CellTemplate", (RenderFragment<CellContext<MenuRecipe>>)RecipeCell);
+            columns.AddAttribute(3, "Editable", false);
             columns.CloseComponent();
 
             columns.OpenComponent<PropertyColumn<MenuRecipe, string>>(4);
@@ -113,6 +113,7 @@ namespace FoodApp.Frontend.Components.Dialogs
             columns.CloseComponent();
 
             columns.OpenComponent<TemplateColumn<MenuRecipe>>(11);
+            columns.AddAttribute(12, "Editable", false);
             columns.AddAttribute(12, "CellTemplate", (RenderFragment<CellContext<MenuRecipe>>)DeleteCell);
             columns.CloseComponent();
         }

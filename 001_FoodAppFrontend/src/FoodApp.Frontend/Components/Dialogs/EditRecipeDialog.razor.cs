@@ -241,8 +241,7 @@ namespace FoodApp.Frontend.Components.Dialogs
         {
             builder.OpenComponent<MudDataGrid<RecipeIngredient>>(0);
             builder.AddAttribute(1, "Items", recipe.RecipeIngredients.OrderBy(x => x.OrderInRecipe));
-            builder.AddAttribute(2, "EditMode", (DataGridEditMode?)DataGridEditMode.Form);
-            builder.AddAttribute(2, "EditTrigger", DataGridEditTrigger.OnRowClick);
+            builder.AddAttribute(2, "EditMode", (DataGridEditMode?)DataGridEditMode.Cell);
             builder.AddAttribute(3, "ReadOnly", false);
             builder.AddAttribute(4, "Dense", true);
             builder.AddAttribute(5, "Columns", (RenderFragment)(columns =>
@@ -260,6 +259,7 @@ namespace FoodApp.Frontend.Components.Dialogs
                 columns.OpenComponent<PropertyColumn<RecipeIngredient, int>>(12);
                 columns.AddAttribute(13, "Property", (Expression<Func<RecipeIngredient, int>>)(x => x.IngredientId));
                 columns.AddAttribute(14, "Title", "Ingredient".Txt(UserContext));
+                columns.AddAttribute(14, "Editable", false);
                 columns.AddAttribute(15, "CellTemplate", (RenderFragment<CellContext<RecipeIngredient>>)(context => cell =>
                 {
                     cell.OpenComponent<MudAutocomplete<int>>(16);
@@ -283,6 +283,7 @@ namespace FoodApp.Frontend.Components.Dialogs
                 columns.OpenComponent<PropertyColumn<RecipeIngredient, QuantityType>>(28);
                 columns.AddAttribute(29, "Property", (Expression<Func<RecipeIngredient, QuantityType>>)(x => x.QuantityType));
                 columns.AddAttribute(30, "Title", "Type".Txt(UserContext));
+                columns.AddAttribute(30, "Editable", false);
                 columns.AddAttribute(31, "CellTemplate", (RenderFragment<CellContext<RecipeIngredient>>)(context => cell =>
                 {
                     cell.OpenComponent<QuantityTypeSelect>(32);
@@ -295,6 +296,7 @@ namespace FoodApp.Frontend.Components.Dialogs
                 columns.CloseComponent();
 
                 columns.OpenComponent<TemplateColumn<RecipeIngredient>>(37);
+                columns.AddAttribute(38, "Editable", false);
                 columns.AddAttribute(38, "CellTemplate", (RenderFragment<CellContext<RecipeIngredient>>)(context => cell =>
                 {
                     cell.OpenComponent<MudIconButton>(39);

@@ -188,6 +188,7 @@ namespace FoodApp.Frontend.Pages.Kitchen
                 grid.AddAttribute(151, "ChildContent", (RenderFragment)(item =>
                 {
                     item.OpenComponent<ShoppingList>(152);
+                    item.SetKey(menu);
                     item.AddComponentParameter(153, "KitchenId", KitchenId);
                     item.AddComponentParameter(154, "MenuId", (int?)MenuId);
                     item.AddComponentParameter(155, "TakeInventoryIntoAccount", takeInventoryIntoAccount);
