@@ -368,7 +368,7 @@ namespace FoodApp.Frontend.Components.Dialogs
 
         private Task<IEnumerable<int>> Search(string arg, CancellationToken token)
         {
-            return Task.FromResult((from x in ingredients where x.Name.Contains(arg, StringComparison.OrdinalIgnoreCase) select x.Id));
+            return Task.FromResult((from x in ingredients where string.IsNullOrEmpty(arg) || x.Name.Contains(arg, StringComparison.OrdinalIgnoreCase) select x.Id));
         }
 
         private Task<IEnumerable<string>> SearchCategories(string arg, CancellationToken token)
