@@ -1,5 +1,7 @@
 using Bunit;
 using FoodApp.Frontend;
+using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace FoodApp.Tests;
 
@@ -18,9 +20,18 @@ public class AuthTests : AppTest
         inputs[2].Change(email);
         inputs[3].Change("motdepasse1");
         inputs[4].Change("motdepasse1");
-        Click(cut, "Inscription", ".mud-paper");
-        cut.WaitForAssertion(() => Assert.EndsWith("/User/Login?accountCreated=true", Navigation.Uri), Wait);
+        var console = new StringWriter();
+        var stdout = Console.Out;
+        Console.SetOut(console);
+        try
+        {
+            Click(cut, "Inscription", ".mud-paper");
+            cut.WaitForAssertion(() => Assert.EndsWith("/User/Login?accountCreated=true", Navigation.Uri), Wait);
+        }
+        finally { Console.SetOut(stdout); }
         Shows(cut, "Votre compte est créé");
+        // The analytics event carries no personal data.
+        Assert.Contains("[analytics] user_register {}", console.ToString());
 
         // The link opens the app anew, whose start-up renders the page more than once.
         Go("/User/VerifyEmail/" + StoredUser(email).VerificationCode);
@@ -33,6 +44,9 @@ public class AuthTests : AppTest
     {
         var cut = await LoggedIn("/");
         Shows(cut, "Ajouter une cuisine");
+        var authentication = Services.GetRequiredService<AuthenticationStateProvider>();
+        Assert.True((await authentication.GetAuthenticationStateAsync()).User.Identity?.IsAuthenticated);
+        Assert.True(UserContext.Claims?.Identity?.IsAuthenticated);
         var token = UserContext.AccessToken!;
         Assert.Contains(JSInterop.Invocations, i => i.Identifier == "localStorage.setItem" && (string)i.Arguments[0]! == "user_token");
 
@@ -48,6 +62,7 @@ public class AuthTests : AppTest
         // The page is loaded again, so that the app starts signed out.
         Assert.True(((ServerNavigationManager)Navigation).ForceLoaded);
         Assert.Null(UserContext.User);
+        Assert.False((await authentication.GetAuthenticationStateAsync()).User.Identity?.IsAuthenticated ?? false);
         Assert.Contains(JSInterop.Invocations, i => i.Identifier == "localStorage.removeItem");
     }
 

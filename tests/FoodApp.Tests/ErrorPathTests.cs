@@ -1,6 +1,9 @@
 using Bunit;
 using System.Net.Http.Json;
 using FoodApp.Shared.Interfaces;
+using FoodApp.Frontend.Services;
+using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
 
 namespace FoodApp.Tests;
 
@@ -77,6 +80,15 @@ public class ErrorPathTests : AppTest
         Click(cut, "Réinitialiser le mot de passe", ".mud-paper");
         Shows(cut, "Les mots de passe ne correspondent pas");
         Assert.True(FoodApp.Server.Auth.CheckPassword(TestServer.Store.Users.Single(u => u.Email == email), "motdepasse1"));
+    }
+
+    [Fact]
+    public async Task ARefusalWithNoBody_ShowsItsStatus()
+    {
+        var snackbar = Services.GetRequiredService<ISnackbar>();
+        var users = new UserServerClient(new ServerNavigationManager(TestServer.BaseUri + "nowhere/"), UserContext, snackbar);
+        Assert.Null(await users.Register(new IUserBff.RegisterRequest("paul@example.com", "motdepasse1", "Paul", "Roy")));
+        Assert.Contains(snackbar.ShownSnackbars, s => s.Message == "405 Method Not Allowed");
     }
 
     [Fact]

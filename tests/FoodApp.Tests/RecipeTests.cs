@@ -11,10 +11,14 @@ public class RecipeTests : AppTest
     {
         var cut = await LoggedIn("/");
         var kitchen = await KitchenWith(("Farine", QuantityType.Kg, 2, 125), ("Sucre", QuantityType.Gram, 500, 200));
-        var cake = await (await Clients()).Kitchens.SaveRecipe(UserContext,
-            RecipeOf(kitchen, "Gâteau", (kitchen.Ingredients[0], 2, QuantityType.Cup), (kitchen.Ingredients[1], 100, QuantityType.Gram)));
+        var cake = RecipeOf(kitchen, "Gâteau", (kitchen.Ingredients[0], 2, QuantityType.Cup), (kitchen.Ingredients[1], 100, QuantityType.Gram));
+        cake.Category = "Dessert";
+        cake = await (await Clients()).Kitchens.SaveRecipe(UserContext, cake);
         Go($"/Kitchen/{kitchen.Id}/Recipes");
         cut.WaitForAssertion(() => Fab(cut).Click(), Wait);
+        // The category field lists the kitchen's categories before anything is typed.
+        Field(cut, "Catégorie", ".mud-dialog").Click();
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll(".mud-popover-open .mud-list-item"), i => i.TextContent.Trim() == "Dessert"), Wait);
         Field(cut, "Nom", ".mud-dialog").Change("Tarte");
         Click(cut, "Ajouter", ".mud-dialog-actions");
         Shows(cut, "Tarte");
@@ -118,6 +122,10 @@ public class RecipeTests : AppTest
 
         Check(cut, "Ingrédients manquants");
         Click(cut, "-0.15 Kg");
+        cut.WaitForElement(".mud-dialog input").Input("5 kg");
+        Click(cut, "OK", ".mud-dialog");
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".mud-dialog")), Wait);
+        Click(cut, "-0.15 Kg");
         cut.WaitForElement(".mud-dialog input").Input("5");
         Click(cut, "OK", ".mud-dialog");
         Shows(cut, "Stock de Farine mis à jour");
@@ -138,10 +146,21 @@ public class RecipeTests : AppTest
     {
         var cut = await LoggedIn("/");
         var kitchen = await KitchenWith(("Farine", QuantityType.Kg, 2, 125));
-        var cake = await (await Clients()).Kitchens.SaveRecipe(UserContext,
-            RecipeOf(kitchen, "Gâteau", (kitchen.Ingredients[0], 2, QuantityType.Cup)));
+        var hubs = await Clients();
+        var cake = RecipeOf(kitchen, "Gâteau", (kitchen.Ingredients[0], 2, QuantityType.Cup));
+        cake.ExternalLink = "javascript:alert(1)";
+        cake = await hubs.Kitchens.SaveRecipe(UserContext, cake);
+        // An unknown recipe shows nothing; a link opens only on the web, in a tab that can't reach this one.
+        Go($"/Kitchen/{kitchen.Id}/Recipe/{cake.Id + 1000}");
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindComponent<FoodApp.Frontend.Pages.Kitchen.RecipeView>().RenderCount), Wait);
         Go($"/Kitchen/{kitchen.Id}/Recipe/{cake.Id}");
         Shows(cut, "2 t");
+        Assert.Empty(cut.FindAll("a[target=_blank]"));
+        cake.ExternalLink = "https://www.example.com/gateau";
+        cake = await hubs.Kitchens.SaveRecipe(UserContext, cake);
+        Go($"/Kitchen/{kitchen.Id}/Recipes");
+        Go($"/Kitchen/{kitchen.Id}/Recipe/{cake.Id}");
+        cut.WaitForAssertion(() => Assert.Equal("noopener noreferrer", cut.Find("a[target=_blank]").GetAttribute("rel")), Wait);
 
         cut.WaitForAssertion(() => Fab(cut, 0).Click(), Wait);
         Click(cut, "Générer une image", ".mud-dialog");

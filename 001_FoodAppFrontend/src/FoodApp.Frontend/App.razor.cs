@@ -53,7 +53,7 @@ public partial class App
                 return;
 
             var returnUrl = NavigationManager.ToBaseRelativePath(NavigationManager.Uri);
-            NavigationManager.NavigateTo("/User/Login?returnUrl=" + returnUrl);
+            NavigationManager.NavigateTo("/User/Login?returnUrl=" + Uri.EscapeDataString(returnUrl));
         }
     }
 }

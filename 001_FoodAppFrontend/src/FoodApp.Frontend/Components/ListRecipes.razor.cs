@@ -472,7 +472,7 @@ public class ListRecipes : ComponentBase
                 _filteredOrderedRecipes = _filteredOrderedRecipes.OrderBy(x => x.Category).ThenBy(x => x.Name).ToList();
                 break;
             case "TotalTime":
-                _filteredOrderedRecipes = _filteredOrderedRecipes.OrderBy(x => x.PrepTime + x.CookTime).ToList();
+                _filteredOrderedRecipes = _filteredOrderedRecipes.OrderBy(x => (x.PrepTime ?? 0) + (x.CookTime ?? 0)).ToList();
                 break;
             case "NumberOfIngredients":
                 _filteredOrderedRecipes = _filteredOrderedRecipes.OrderBy(x => x.RecipeIngredients.Count).ToList();

@@ -62,7 +62,7 @@ public abstract class BaseServerClient : IAsyncDisposable
 
         if (!response.IsSuccessStatusCode)
         {
-            var errorResponseDto = JsonSerializer.Deserialize<ErrorResponseDto>(stringContent, Constants.JsonOptions);
+            var errorResponseDto = ReadError(response, stringContent);
 
             _snackbar.Add(errorResponseDto.Message, Severity.Error);
 
@@ -77,7 +77,7 @@ public abstract class BaseServerClient : IAsyncDisposable
         var response = await httpClient.PostAsJsonAsync(url, data);
         if (!response.IsSuccessStatusCode)
         {
-            var errorResponseDto = JsonSerializer.Deserialize<ErrorResponseDto>(await response.Content.ReadAsStringAsync(), Constants.JsonOptions);
+            var errorResponseDto = ReadError(response, await response.Content.ReadAsStringAsync());
             _snackbar.Add(errorResponseDto.Message, Severity.Error);
         }
     }
@@ -92,14 +92,14 @@ public abstract class BaseServerClient : IAsyncDisposable
 
             if (!responseMultipart.IsSuccessStatusCode)
             {
-                var errorResponseDto = JsonSerializer.Deserialize<ErrorResponseDto>(stringMultipartContent, Constants.JsonOptions);
+                var errorResponseDto = ReadError(responseMultipart, stringMultipartContent);
 
                 _snackbar.Add(errorResponseDto.Message, Severity.Error);
 
                 return default;
             }
 
-            return stringMultipartContent == "" ? default : JsonSerializer.Deserialize<T>(stringMultipartContent);
+            return stringMultipartContent == "" ? default : JsonSerializer.Deserialize<T>(stringMultipartContent, Constants.JsonOptions);
         }
         else
         {
@@ -109,7 +109,7 @@ public abstract class BaseServerClient : IAsyncDisposable
 
             if (!response.IsSuccessStatusCode)
             {
-                var errorResponseDto = JsonSerializer.Deserialize<ErrorResponseDto>(stringContent, Constants.JsonOptions);
+                var errorResponseDto = ReadError(response, stringContent);
 
                 _snackbar.Add(errorResponseDto.Message, Severity.Error);
 
@@ -118,6 +118,21 @@ public abstract class BaseServerClient : IAsyncDisposable
 
             return stringContent == "" ? default : JsonSerializer.Deserialize<T>(stringContent, Constants.JsonOptions);
         }
+    }
+
+    /// <summary>The refusal's ErrorResponseDto, or the status when its body is empty or not one (e.g. a proxy's error page).</summary>
+    private static ErrorResponseDto ReadError(HttpResponseMessage response, string content)
+    {
+        try
+        {
+            var error = JsonSerializer.Deserialize<ErrorResponseDto>(content, Constants.JsonOptions);
+            if (!string.IsNullOrEmpty(error?.Message))
+                return error;
+        }
+        catch (JsonException)
+        {
+        }
+        return new ErrorResponseDto { Message = $"{(int)response.StatusCode} {response.ReasonPhrase}" };
     }
 
     public Task Initialize()

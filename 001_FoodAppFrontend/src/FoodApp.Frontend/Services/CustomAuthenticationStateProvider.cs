@@ -26,7 +26,8 @@ public class CustomAuthenticationStateProvider : AuthenticationStateProvider
     public void SetIdentity(UserAuthDto userMongo)
     {
         var identity = DecodeJwt(userMongo.AuthToken);
-        NotifyAuthenticationStateChanged(Task.FromResult(new AuthenticationState(identity)));
+        authenticationState = new AuthenticationState(identity);
+        NotifyAuthenticationStateChanged(Task.FromResult(authenticationState));
     }
 
     private static ClaimsPrincipal DecodeJwt(string jwt)
@@ -39,6 +40,7 @@ public class CustomAuthenticationStateProvider : AuthenticationStateProvider
 
     public void LogoutUser()
     {
-        NotifyAuthenticationStateChanged(Task.FromResult(new AuthenticationState(new ClaimsPrincipal())));
+        authenticationState = new AuthenticationState(new ClaimsPrincipal());
+        NotifyAuthenticationStateChanged(Task.FromResult(authenticationState));
     }
 }

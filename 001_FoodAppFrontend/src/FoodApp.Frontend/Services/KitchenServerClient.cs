@@ -160,7 +160,7 @@ namespace FoodApp.Frontend.Services
 
         public Task<List<Ingredient>> SearchGroceriesSite(UserContext userContext, string search, string site = "iga")
         {
-            return Get<List<Ingredient>>($"{nameof(SearchGroceriesSite)}?search={search}&site={site}");
+            return Get<List<Ingredient>>($"{nameof(SearchGroceriesSite)}?search={Uri.EscapeDataString(search)}&site={site}");
         }
 
         public Task<List<Ingredient>> GetShoppingList(UserContext userContext, int kitchenId, int? recipeId, int? menuId, bool takeInventoryInfoAccount = true)

@@ -26,7 +26,7 @@ namespace FoodApp.Frontend.Services
 
         public Task<List<BodyMeasure>> GetBodyMeasures(UserContext authenticatedUser, BodyMeasureType? measureType, DateTime? startDate, DateTime? endDate)
         {
-            return Get<List<BodyMeasure>>($"{nameof(GetBodyMeasures)}?measureType={measureType}&startDate={startDate}&endDate={endDate}");
+            return Get<List<BodyMeasure>>($"{nameof(GetBodyMeasures)}?measureType={measureType}&startDate={Uri.EscapeDataString(startDate?.ToString("O") ?? "")}&endDate={Uri.EscapeDataString(endDate?.ToString("O") ?? "")}");
         }
     }
 }

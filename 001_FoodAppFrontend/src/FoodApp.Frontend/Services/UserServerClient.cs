@@ -63,7 +63,7 @@ namespace FoodApp.Frontend.Services
 
         public Task<UserDto> GetUserByDisplayName(UserContext userContext, string username)
         {
-            return Get<UserDto>($"GetUserByDisplayName?username=" + username);
+            return Get<UserDto>($"GetUserByDisplayName?username=" + Uri.EscapeDataString(username));
         }
 
         public async Task<UserDto> GetUser(UserContext userContext, int userId)
@@ -111,7 +111,7 @@ namespace FoodApp.Frontend.Services
 
         public async Task<List<UserDto>> Search(UserContext userContext, string searchString)
         {
-            return (await Get<List<UserDto>>("Search?searchString=" + searchString)).ToList();
+            return (await Get<List<UserDto>>("Search?searchString=" + Uri.EscapeDataString(searchString))).ToList();
         }
 
         public Task<SubscriptionDto> GetSubscription(UserContext userContext)

@@ -166,7 +166,7 @@ public static class IngredientExtentions
         return new NutritionnalValuesDto
         {
             Title = ingredient.Name,
-            QuantityDescription = "100g",
+            QuantityDescription = quantityType.GetFormattedQuantity(quantity, userContext),
             Calories = (ingredient.NvCalories ?? 0m) * ratio,
             Protein = (ingredient.NvProtein ?? 0m) * ratio,
             Carbohydrates = (ingredient.NvCarbohydrates ?? 0m) * ratio,

@@ -61,7 +61,7 @@ public class User
 
     [JsonPropertyName("att")]
     public string? AuthToken { get; set; }
-    [JsonPropertyName("co")]
+    [JsonPropertyName("cro")]
     public DateTime? CreatedOn { get; set; } = DateTime.UtcNow;
 
     [JsonPropertyName("ll")]

@@ -175,7 +175,7 @@ public class Register : ComponentBase
         var response = await Hubs.Users.Register(new RegisterRequest(email, password, firstName, lastName));
         if (response.IsSuccess)
         {
-            Analytics.TrackEvent("user_register", new Dictionary<string, string>(){ {"email", email },{"firstName", firstName},{"lastName", lastName}});
+            Analytics.TrackEvent("user_register", new Dictionary<string, string>());
             NavigationManager.NavigateTo("/User/Login?accountCreated=true");
             return;
         }
