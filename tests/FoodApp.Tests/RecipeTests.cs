@@ -153,12 +153,16 @@ public class RecipeTests : AppTest
         // An unknown recipe shows nothing; a link opens only on the web, in a tab that can't reach this one.
         Go($"/Kitchen/{kitchen.Id}/Recipe/{cake.Id + 1000}");
         cut.WaitForAssertion(() => Assert.Equal(2, cut.FindComponent<FoodApp.Frontend.Pages.Kitchen.RecipeView>().RenderCount), Wait);
+        Go($"/Kitchen/{kitchen.Id}/Recipes");
+        Shows(cut, "Gâteau");
+        Assert.Empty(cut.FindAll("a[target=_blank]"));
         Go($"/Kitchen/{kitchen.Id}/Recipe/{cake.Id}");
         Shows(cut, "2 t");
         Assert.Empty(cut.FindAll("a[target=_blank]"));
         cake.ExternalLink = "https://www.example.com/gateau";
         cake = await hubs.Kitchens.SaveRecipe(UserContext, cake);
         Go($"/Kitchen/{kitchen.Id}/Recipes");
+        cut.WaitForAssertion(() => Assert.Equal("noopener noreferrer", cut.Find("a[target=_blank]").GetAttribute("rel")), Wait);
         Go($"/Kitchen/{kitchen.Id}/Recipe/{cake.Id}");
         cut.WaitForAssertion(() => Assert.Equal("noopener noreferrer", cut.Find("a[target=_blank]").GetAttribute("rel")), Wait);
 

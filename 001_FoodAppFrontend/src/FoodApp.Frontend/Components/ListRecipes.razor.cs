@@ -425,11 +425,12 @@ public class ListRecipes : ComponentBase
                     stack.AddComponentParameter(234, "Size", Size.Small);
                     stack.AddComponentParameter(235, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteRecipe(context.Item)));
                     stack.CloseComponent();
-                    if (!string.IsNullOrEmpty(context.Item.ExternalLink))
+                    if (UrlsHelper.IsWebLink(context.Item.ExternalLink))
                     {
                         stack.OpenElement(236, "a");
                         stack.AddAttribute(237, "href", context.Item.ExternalLink);
                         stack.AddAttribute(238, "target", "_blank");
+                        stack.AddAttribute(238, "rel", "noopener noreferrer");
                         stack.AddAttribute(239, "class", "ml-2 noprint");
                         stack.OpenComponent<MudIcon>(240);
                         stack.AddComponentParameter(241, "Color", Color.Primary);

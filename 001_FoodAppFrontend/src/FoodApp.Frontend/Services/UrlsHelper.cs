@@ -41,5 +41,11 @@ namespace FoodApp.Frontend.Services
             var path = GetUrlPath(navigationManager);
             return tab.Any(x => path.StartsWith(x));
         }
+
+        /// <summary>Whether a link entered by a user may be opened: an absolute http or https address.</summary>
+        static public bool IsWebLink(string? url)
+        {
+            return Uri.TryCreate(url, UriKind.Absolute, out var uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps);
+        }
     }
 }

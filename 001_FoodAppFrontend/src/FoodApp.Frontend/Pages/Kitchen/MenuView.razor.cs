@@ -264,11 +264,12 @@ namespace FoodApp.Frontend.Pages.Kitchen
             text.AddAttribute(117, "ChildContent", (RenderFragment)(link => link.AddContent(118, ri.Recipe.Name)));
             text.CloseComponent();
 
-            if (!string.IsNullOrEmpty(ri.Recipe.ExternalLink))
+            if (UrlsHelper.IsWebLink(ri.Recipe.ExternalLink))
             {
                 text.OpenElement(119, "a");
                 text.AddAttribute(120, "href", ri.Recipe.ExternalLink);
                 text.AddAttribute(121, "target", "_blank");
+                text.AddAttribute(121, "rel", "noopener noreferrer");
                 text.AddAttribute(122, "class", "ml-2 noprint");
                 text.OpenComponent<MudIcon>(123);
                 text.AddComponentParameter(124, "Color", Color.Primary);

@@ -208,7 +208,7 @@ namespace FoodApp.Frontend.Pages.Kitchen
             builder.OpenElement(0, "strong");
             builder.AddAttribute(1, "class", "mr-2");
             builder.AddContent(2, recipe!.Name);
-            if (Uri.TryCreate(recipe.ExternalLink, UriKind.Absolute, out var link) && (link.Scheme == Uri.UriSchemeHttp || link.Scheme == Uri.UriSchemeHttps))
+            if (UrlsHelper.IsWebLink(recipe.ExternalLink))
             {
                 builder.OpenElement(3, "a");
                 builder.AddAttribute(4, "href", recipe.ExternalLink);
