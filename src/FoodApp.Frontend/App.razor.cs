@@ -14,7 +14,7 @@ public partial class App
 {
     [Inject] NavigationManager NavigationManager { get; set; }
     [Inject] private IMemoryCache MemoryCache { get; set; }
-    [Inject] private ILocalStorageService ProtectedLocalStore { get; set; }
+    [Inject] private ILocalStorageService LocalStorage { get; set; }
     [Inject] private AuthenticationStateProvider AuthenticationStateProvider { get; set; }
     [Inject] UserContext UserContext { get; set; }
     [Inject] private ISnackbar Snackbar { get; set; }
@@ -27,7 +27,7 @@ public partial class App
 
         if (!((await AuthenticationStateProvider.GetAuthenticationStateAsync())?.User?.Identity?.IsAuthenticated ?? false))
         {
-            var token = await ProtectedLocalStore.GetItemAsync<string>("user_token");
+            var token = await LocalStorage.GetItemAsync<string>("user_token");
             if (!string.IsNullOrWhiteSpace(token))
             {
                 try
@@ -45,7 +45,7 @@ public partial class App
                 }
                 catch (Exception e)
                 {
-                    await ProtectedLocalStore.RemoveItemAsync("user_token");
+                    await LocalStorage.RemoveItemAsync("user_token");
                     Console.WriteLine(e.Message);
                 }
             }

@@ -47,9 +47,9 @@ public class ListIngredients: ComponentBase
         Ingredient newIngredient = await Services.Dialogs.ShowEditIngredientDialog(UserContext, DialogService, contextItem);
         if (newIngredient != null)
         {
-            Ingredient old = await Hubs.Kitchens.SaveIngredient(UserContext, newIngredient);
+            Ingredient saved = await Hubs.Kitchens.SaveIngredient(UserContext, newIngredient);
 
-            await SavedCallback(old, OperationType.Update);
+            await SavedCallback(saved, OperationType.Update);
         }
     }
     

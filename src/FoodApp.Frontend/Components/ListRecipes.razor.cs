@@ -24,7 +24,7 @@ public class ListRecipes : ComponentBase
     [Inject] private ISnackbar Snackbar { get; set; } = null!;
     [Inject] private Blazor.Analytics.IAnalytics Analytics { get; set; } = null!;
     [Inject] private NavigationManager NavigationManager { get; set; } = null!;
-    [Inject] private ILocalStorageService ProtectedLocalStore { get; set; } = null!;
+    [Inject] private ILocalStorageService LocalStorage { get; set; } = null!;
     [CascadingParameter] private Hubs Hubs { get; set; } = null!;
 
     [Parameter]
@@ -449,9 +449,9 @@ public class ListRecipes : ComponentBase
     protected override async Task OnParametersSetAsync()
     {
         // load isViewGrid from cache
-        var newIsViewGrid = await ProtectedLocalStore.GetItemAsync<bool?>("recipes_isViewGrid");
+        var newIsViewGrid = await LocalStorage.GetItemAsync<bool?>("recipes_isViewGrid");
         isViewGrid = newIsViewGrid ?? true;
-        var newSortType = await ProtectedLocalStore.GetItemAsync<string>("recipes_sortType");
+        var newSortType = await LocalStorage.GetItemAsync<string>("recipes_sortType");
         sortType = newSortType ?? "Alphabetical";
     }
     
@@ -558,13 +558,13 @@ public class ListRecipes : ComponentBase
     private async Task ChangeView(bool grid)
     {
         isViewGrid = grid;
-        await ProtectedLocalStore.SetItemAsync("recipes_isViewGrid", isViewGrid);
+        await LocalStorage.SetItemAsync("recipes_isViewGrid", isViewGrid);
         StateHasChanged();
     }
     private async Task ChangeOrder(string order)
     {
         sortType = order;
-        await ProtectedLocalStore.SetItemAsync("recipes_sortType", sortType);
+        await LocalStorage.SetItemAsync("recipes_sortType", sortType);
         StateHasChanged();
     }
     

@@ -23,9 +23,9 @@ public class CustomAuthenticationStateProvider : AuthenticationStateProvider
         return Task.FromResult(authenticationState);
     }
 
-    public void SetIdentity(UserAuthDto userMongo)
+    public void SetIdentity(UserAuthDto user)
     {
-        var identity = DecodeJwt(userMongo.AuthToken);
+        var identity = DecodeJwt(user.AuthToken);
         authenticationState = new AuthenticationState(identity);
         NotifyAuthenticationStateChanged(Task.FromResult(authenticationState));
     }

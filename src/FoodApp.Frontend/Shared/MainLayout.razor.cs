@@ -20,7 +20,7 @@ namespace FoodApp.Frontend.Shared
         [Inject]
         private UserContext UserContext { get; set; }
         [Inject]
-        private ILocalStorageService ProtectedLocalStore { get; set; }
+        private ILocalStorageService LocalStorage { get; set; }
 
         private UserDto? _user;
 
@@ -176,15 +176,15 @@ namespace FoodApp.Frontend.Shared
                 _user = UserContext.User;
             }
 
-            var result = await ProtectedLocalStore.GetItemAsync<bool>("isDarkMode");
+            var result = await LocalStorage.GetItemAsync<bool>("isDarkMode");
 
             _isDarkMode = result;
         }
-        private async Task DarkModeChangedCallback(bool obj)
+        private async Task DarkModeChangedCallback(bool isDarkMode)
         {
-            await ProtectedLocalStore.SetItemAsync("isDarkMode", obj);
+            await LocalStorage.SetItemAsync("isDarkMode", isDarkMode);
 
-            _isDarkMode = obj;
+            _isDarkMode = isDarkMode;
 
         }
 

@@ -12,7 +12,7 @@ public partial class WebsiteLayout : LayoutComponentBase
     private UserContext UserContext { get; set; }
 
     [Inject]
-    private ILocalStorageService ProtectedLocalStore { get; set; }
+    private ILocalStorageService LocalStorage { get; set; }
 
     private UserDto _user = null;
 
@@ -23,7 +23,7 @@ public partial class WebsiteLayout : LayoutComponentBase
             _user = UserContext.User;
         }
 
-        var result = await ProtectedLocalStore.GetItemAsync<bool>("isDarkMode");
+        var result = await LocalStorage.GetItemAsync<bool>("isDarkMode");
         _isDarkMode = result;
     }
 
@@ -32,9 +32,9 @@ public partial class WebsiteLayout : LayoutComponentBase
     private MudTheme ActiveTheme = new FoodAppTheme();
 
 
-    async void DarkModeChangedCallback(bool obj)
+    async void DarkModeChangedCallback(bool isDarkMode)
     {
-        await ProtectedLocalStore.SetItemAsync("isDarkMode", obj);
-        _isDarkMode = obj;
+        await LocalStorage.SetItemAsync("isDarkMode", isDarkMode);
+        _isDarkMode = isDarkMode;
     }
 }

@@ -43,9 +43,9 @@ namespace FoodApp.Frontend.Pages.Tracking
             }
         }
 
-        private double LastWieghtInKg => LastWeightInLb * 0.45359237;
+        private double LastWeightInKg => LastWeightInLb * 0.45359237;
         private double heightInM => heightInCm / 100;
-        private double imc => LastWieghtInKg / (heightInM * heightInM);
+        private double imc => LastWeightInKg / (heightInM * heightInM);
         private double idealWeightInKg => 24 * heightInM * heightInM;
         private double idealWeightInLb => idealWeightInKg / 0.45359237;
 
