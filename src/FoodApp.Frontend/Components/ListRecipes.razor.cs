@@ -223,7 +223,7 @@ public class ListRecipes : ComponentBase
         builder.AddComponentParameter(134, "Hover", true);
         builder.AddComponentParameter(135, "Groupable", true);
         builder.AddComponentParameter(136, "RowsPerPage", 100);
-        builder.AddComponentParameter(137, "EditMode", (DataGridEditMode?)DataGridEditMode.Form);
+        builder.AddComponentParameter(137, "EditMode", DataGridEditMode.Form);
         builder.AddComponentParameter(137, "EditTrigger", DataGridEditTrigger.OnRowClick);
         builder.AddComponentParameter(138, "CommittedItemChanges", EventCallback.Factory.Create<Recipe>(this, ItemChanged));
         builder.AddAttribute(139, "Columns", (RenderFragment)RenderColumns);
@@ -288,13 +288,13 @@ public class ListRecipes : ComponentBase
         builder.OpenComponent<PropertyColumn<Recipe, string>>(140);
         builder.AddComponentParameter(141, "Property", (Expression<Func<Recipe, string>>)(x => x.Name));
         builder.AddComponentParameter(142, "Title", LanguagesExtensions.Txt("Name", UserContext));
-        builder.AddComponentParameter(143, "Groupable", (bool?)false);
+        builder.AddComponentParameter(143, "Groupable", false);
         builder.AddComponentParameter(144, "CellStyle", "min-width:350px;");
         builder.AddComponentParameter(145, "CellTemplate", (RenderFragment<CellContext<Recipe>>)(context => cell =>
         {
             cell.OpenComponent<MudStack>(146);
             cell.AddComponentParameter(147, "Row", true);
-            cell.AddComponentParameter(148, "AlignItems", (AlignItems?)AlignItems.Center);
+            cell.AddComponentParameter(148, "AlignItems", AlignItems.Center);
             cell.AddAttribute(149, "ChildContent", (RenderFragment)(stack =>
             {
                 stack.OpenComponent<AvatarRecipeImage>(150);
@@ -322,8 +322,8 @@ public class ListRecipes : ComponentBase
         builder.AddComponentParameter(164, "Property", (Expression<Func<Recipe, int?>>)(x => x.PrepTime));
         builder.AddComponentParameter(165, "Title", LanguagesExtensions.Txt("Prep", UserContext));
         builder.AddComponentParameter(166, "CellStyle", "text-align: center;");
-        builder.AddComponentParameter(167, "Filterable", (bool?)false);
-        builder.AddComponentParameter(168, "Groupable", (bool?)false);
+        builder.AddComponentParameter(167, "Filterable", false);
+        builder.AddComponentParameter(168, "Groupable", false);
         builder.AddComponentParameter(169, "CellTemplate", (RenderFragment<CellContext<Recipe>>)(context => cell =>
         {
             cell.AddContent(170, context.Item.PrepTime);
@@ -336,8 +336,8 @@ public class ListRecipes : ComponentBase
         builder.AddComponentParameter(174, "Property", (Expression<Func<Recipe, int?>>)(x => x.CookTime));
         builder.AddComponentParameter(175, "Title", LanguagesExtensions.Txt("CookTime", UserContext));
         builder.AddComponentParameter(176, "CellStyle", "text-align: center;");
-        builder.AddComponentParameter(177, "Filterable", (bool?)false);
-        builder.AddComponentParameter(178, "Groupable", (bool?)false);
+        builder.AddComponentParameter(177, "Filterable", false);
+        builder.AddComponentParameter(178, "Groupable", false);
         builder.AddComponentParameter(179, "CellTemplate", (RenderFragment<CellContext<Recipe>>)(context => cell =>
         {
             cell.AddContent(180, context.Item.CookTime);
@@ -351,8 +351,8 @@ public class ListRecipes : ComponentBase
         builder.AddComponentParameter(185, "HideSmall", true);
         builder.AddComponentParameter(186, "Title", LanguagesExtensions.Txt("Portions", UserContext));
         builder.AddComponentParameter(187, "CellStyle", "text-align: center;");
-        builder.AddComponentParameter(188, "Filterable", (bool?)false);
-        builder.AddComponentParameter(189, "Groupable", (bool?)false);
+        builder.AddComponentParameter(188, "Filterable", false);
+        builder.AddComponentParameter(189, "Groupable", false);
         builder.CloseComponent();
         builder.AddMarkupContent(190, "\n                ");
 
@@ -362,8 +362,8 @@ public class ListRecipes : ComponentBase
         builder.AddComponentParameter(194, "editable", false);
         builder.AddComponentParameter(195, "Title", LanguagesExtensions.Txt("Ingredients", UserContext));
         builder.AddComponentParameter(196, "CellStyle", "text-align: center;");
-        builder.AddComponentParameter(197, "Filterable", (bool?)false);
-        builder.AddComponentParameter(198, "Groupable", (bool?)false);
+        builder.AddComponentParameter(197, "Filterable", false);
+        builder.AddComponentParameter(198, "Groupable", false);
         builder.CloseComponent();
         builder.AddMarkupContent(199, "\n                ");
 
@@ -403,8 +403,8 @@ public class ListRecipes : ComponentBase
         {
             builder.OpenComponent<TemplateColumn<Recipe>>(216);
             builder.AddComponentParameter(217, "Title", LanguagesExtensions.Txt("Actions", UserContext));
-            builder.AddComponentParameter(218, "Sortable", (bool?)false);
-            builder.AddComponentParameter(219, "Filterable", (bool?)false);
+            builder.AddComponentParameter(218, "Sortable", false);
+            builder.AddComponentParameter(219, "Filterable", false);
             builder.AddComponentParameter(220, "editable", false);
             builder.AddComponentParameter(221, "CellTemplate", (RenderFragment<CellContext<Recipe>>)(context => cell =>
             {

@@ -78,7 +78,7 @@ namespace FoodApp.Frontend.Shared
             builder.AddComponentParameter(6, "Src", "/foodlogo.png");
             builder.AddComponentParameter(7, "Alt", "Food App");
             builder.AddComponentParameter(8, "Class", "m-2");
-            builder.AddComponentParameter(9, "Height", (int?)40);
+            builder.AddComponentParameter(9, "Height", 40);
             builder.CloseComponent();
             builder.CloseElement();
             builder.CloseElement();

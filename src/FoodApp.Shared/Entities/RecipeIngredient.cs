@@ -51,8 +51,7 @@ public static class RecipeIngredientExtensions
     public static NutritionnalValuesDto GetNutritionalValuesDto(this RecipeIngredient recipeIngredient, 
         decimal recipePortions, decimal requestPortions, UserContext userContext)
     {
-        var ri = recipeIngredient;
-        var qt = ri.Quantity * requestPortions / recipePortions;
-        return ri?.Ingredient?.GetNutritionalValuesDto(qt, ri.QuantityType, userContext) ?? new NutritionnalValuesDto();
+        var qt = recipeIngredient.Quantity * requestPortions / recipePortions;
+        return recipeIngredient?.Ingredient?.GetNutritionalValuesDto(qt, recipeIngredient.QuantityType, userContext) ?? new NutritionnalValuesDto();
     }
 }

@@ -43,7 +43,7 @@ namespace FoodApp.Frontend.Components.Dialogs
                     {
                         paper.OpenComponent<MudStack>(0);
                         paper.AddAttribute(1, "Row", true);
-                        paper.AddAttribute(2, "AlignItems", (AlignItems?)AlignItems.Center);
+                        paper.AddAttribute(2, "AlignItems", AlignItems.Center);
                         paper.AddAttribute(3, "Spacing", 2);
                         paper.AddAttribute(4, "ChildContent", (RenderFragment)(header =>
                         {
@@ -66,7 +66,7 @@ namespace FoodApp.Frontend.Components.Dialogs
 
                     stack.OpenComponent<MudDataGrid<MenuRecipe>>(6);
                     stack.AddAttribute(7, "Items", menu.MenuRecipes);
-                    stack.AddAttribute(8, "EditMode", (DataGridEditMode?)DataGridEditMode.Cell);
+                    stack.AddAttribute(8, "EditMode", DataGridEditMode.Cell);
                     stack.AddAttribute(9, "ReadOnly", false);
                     stack.AddAttribute(10, "Dense", true);
                     stack.AddAttribute(11, "Columns", (RenderFragment)RenderColumns);
@@ -122,7 +122,7 @@ namespace FoodApp.Frontend.Components.Dialogs
         {
             cell.OpenComponent<MudAutocomplete<int>>(0);
             cell.AddAttribute(1, "Variant", Variant.Outlined);
-            cell.AddAttribute(2, "MaxItems", (int?)50);
+            cell.AddAttribute(2, "MaxItems", 50);
             cell.AddAttribute(3, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<int>>>(Search));
             cell.AddAttribute(4, "ToStringFunc", new Func<int, string>(e => RecipeName(e)!));
             cell.AddAttribute(5, "Value", context.Item.RecipeId);

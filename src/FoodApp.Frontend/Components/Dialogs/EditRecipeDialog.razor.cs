@@ -241,7 +241,7 @@ namespace FoodApp.Frontend.Components.Dialogs
         {
             builder.OpenComponent<MudDataGrid<RecipeIngredient>>(0);
             builder.AddAttribute(1, "Items", recipe.RecipeIngredients.OrderBy(x => x.OrderInRecipe));
-            builder.AddAttribute(2, "EditMode", (DataGridEditMode?)DataGridEditMode.Cell);
+            builder.AddAttribute(2, "EditMode", DataGridEditMode.Cell);
             builder.AddAttribute(3, "ReadOnly", false);
             builder.AddAttribute(4, "Dense", true);
             builder.AddAttribute(5, "Columns", (RenderFragment)(columns =>
@@ -263,7 +263,7 @@ namespace FoodApp.Frontend.Components.Dialogs
                 columns.AddAttribute(15, "CellTemplate", (RenderFragment<CellContext<RecipeIngredient>>)(context => cell =>
                 {
                     cell.OpenComponent<MudAutocomplete<int>>(16);
-                    cell.AddAttribute(17, "MaxItems", (int?)50);
+                    cell.AddAttribute(17, "MaxItems", 50);
                     cell.AddAttribute(18, "Variant", Variant.Outlined);
                     cell.AddAttribute(19, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<int>>>(Search));
                     cell.AddAttribute(20, "ToStringFunc", new Func<int, string>(e => ingredients.FirstOrDefault(x => x.Id == e)?.Name));
@@ -289,7 +289,7 @@ namespace FoodApp.Frontend.Components.Dialogs
                     cell.OpenComponent<QuantityTypeSelect>(32);
                     cell.AddAttribute(33, "Variant", Variant.Outlined);
                     cell.AddAttribute(34, "IsNullable", false);
-                    cell.AddAttribute(35, "Value", (QuantityType?)context.Item.QuantityType);
+                    cell.AddAttribute(35, "Value", context.Item.QuantityType);
                     cell.AddAttribute(36, "OnChanged", new QuantityTypeSelect.QuantityTypeChanged(e => context.Item.QuantityType = e.Value));
                     cell.CloseComponent();
                 }));
@@ -376,7 +376,7 @@ namespace FoodApp.Frontend.Components.Dialogs
             var distinctCategory = RecipeMasters.Where(e => !string.IsNullOrEmpty(e.Category)).Select(e => e.Category).Distinct().Where(e => string.IsNullOrEmpty(arg) || e.Contains(arg, StringComparison.OrdinalIgnoreCase)).ToList();
             if (!string.IsNullOrEmpty(arg))
                 distinctCategory.Add(arg);
-            return Task.FromResult(distinctCategory.ToList().Distinct().OrderBy(s => s).AsEnumerable());
+            return Task.FromResult(distinctCategory.Distinct().OrderBy(s => s).AsEnumerable());
         }
     }
 }

@@ -71,8 +71,8 @@ namespace FoodApp.Frontend.Pages.Kitchen
                     paper.OpenComponent<MudStack>(22);
                     paper.AddComponentParameter(23, "Row", false);
                     paper.AddComponentParameter(24, "Spacing", 0);
-                    paper.AddComponentParameter(25, "AlignItems", (AlignItems?)AlignItems.Center);
-                    paper.AddComponentParameter(26, "Justify", (Justify?)Justify.FlexStart);
+                    paper.AddComponentParameter(25, "AlignItems", AlignItems.Center);
+                    paper.AddComponentParameter(26, "Justify", Justify.FlexStart);
                     paper.AddAttribute(27, "ChildContent", (RenderFragment)RenderMenuHeader);
                     paper.CloseComponent();
 
@@ -90,7 +90,7 @@ namespace FoodApp.Frontend.Pages.Kitchen
             header.OpenComponent<MudStack>(28);
             header.AddComponentParameter(29, "Class", "mt-3");
             header.AddComponentParameter(30, "Row", true);
-            header.AddComponentParameter(31, "AlignItems", (AlignItems?)AlignItems.Center);
+            header.AddComponentParameter(31, "AlignItems", AlignItems.Center);
             header.AddAttribute(32, "ChildContent", (RenderFragment)(titleRow =>
             {
                 titleRow.OpenComponent<MudText>(33);
@@ -173,8 +173,8 @@ namespace FoodApp.Frontend.Pages.Kitchen
             {
                 item.OpenComponent<MudStack>(88);
                 item.AddComponentParameter(89, "Row", false);
-                item.AddComponentParameter(90, "Justify", (Justify?)Justify.Center);
-                item.AddComponentParameter(91, "AlignItems", (AlignItems?)AlignItems.Start);
+                item.AddComponentParameter(90, "Justify", Justify.Center);
+                item.AddComponentParameter(91, "AlignItems", AlignItems.Start);
                 item.AddAttribute(92, "ChildContent", (RenderFragment)RenderRecipes);
                 item.CloseComponent();
             }));
@@ -190,7 +190,7 @@ namespace FoodApp.Frontend.Pages.Kitchen
                     item.OpenComponent<ShoppingList>(152);
                     item.SetKey(menu);
                     item.AddComponentParameter(153, "KitchenId", KitchenId);
-                    item.AddComponentParameter(154, "MenuId", (int?)MenuId);
+                    item.AddComponentParameter(154, "MenuId", MenuId);
                     item.AddComponentParameter(155, "TakeInventoryIntoAccount", takeInventoryIntoAccount);
                     item.CloseComponent();
                 }));
@@ -210,7 +210,7 @@ namespace FoodApp.Frontend.Pages.Kitchen
             {
                 recipes.OpenComponent<MudStack>(98);
                 recipes.AddComponentParameter(99, "Row", true);
-                recipes.AddComponentParameter(100, "AlignItems", (AlignItems?)AlignItems.Center);
+                recipes.AddComponentParameter(100, "AlignItems", AlignItems.Center);
                 recipes.AddAttribute(101, "ChildContent", (RenderFragment)(row =>
                 {
                     row.OpenComponent<AvatarRecipeImage>(102);
@@ -253,7 +253,7 @@ namespace FoodApp.Frontend.Pages.Kitchen
         private void RenderMenuRecipe(RenderTreeBuilder text, MenuRecipe ri)
         {
             text.OpenElement(109, "strong");
-            text.AddContent(110, (object?)ri.Portions);
+            text.AddContent(110, ri.Portions);
             text.AddContent(111, " ");
             text.AddContent(112, Txt("portions", UserContext));
             text.AddContent(113, " | ");

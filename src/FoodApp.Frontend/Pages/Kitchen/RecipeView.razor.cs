@@ -299,7 +299,7 @@ namespace FoodApp.Frontend.Pages.Kitchen
                 {
                     stack.OpenComponent<ShoppingList>(0);
                     stack.AddComponentParameter(1, "KitchenId", KitchenId);
-                    stack.AddComponentParameter(2, "RecipeId", (int?)RecipeId);
+                    stack.AddComponentParameter(2, "RecipeId", RecipeId);
                     stack.AddComponentParameter(3, "TakeInventoryIntoAccount", showMissingIngredients);
                     stack.CloseComponent();
                 }
@@ -423,7 +423,7 @@ namespace FoodApp.Frontend.Pages.Kitchen
             {
                 RecipeId,
                 KitchenId,
-                UserId = ((UserDto)UserContext.User).Id
+                UserId = UserContext.User.Id
             });
 
             subscription = await Hubs.Users.GetSubscription(UserContext);
@@ -518,7 +518,7 @@ namespace FoodApp.Frontend.Pages.Kitchen
             {
                 RecipeId,
                 KitchenId,
-                UserId = ((UserDto)UserContext.User).Id,
+                UserId = UserContext.User.Id,
                 Language = language
             });
 
