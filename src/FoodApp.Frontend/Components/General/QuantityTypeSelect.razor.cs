@@ -2,6 +2,7 @@ using FoodApp.Shared.Dto;
 using FoodApp.Shared.Enums;
 using FoodApp.Shared.Interfaces;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
 
 namespace FoodApp.Frontend.Components.General;
@@ -25,123 +26,72 @@ public class QuantityTypeSelect : ComponentBase
         OnChanged?.Invoke(quantityType);
     }
     
-    protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
+        builder.OpenComponent<MudSelect<QuantityType?>>(0);
+        builder.AddComponentParameter(1, "ValueChanged", EventCallback.Factory.Create<QuantityType?>(this, OnValueChanged));
+        builder.AddComponentParameter(2, "Value", Value);
+        builder.AddComponentParameter(3, "Variant", Variant);
+        builder.AddComponentParameter(4, "Label", Label);
+        builder.AddAttribute(5, "ChildContent", (RenderFragment)(items =>
         {
-            __builder.OpenComponent<global::MudBlazor.MudSelect<global::FoodApp.Shared.Enums.QuantityType?>>(0);
-            __builder.AddComponentParameter(1, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<global::FoodApp.Shared.Enums.QuantityType?>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::FoodApp.Shared.Enums.QuantityType?>(this, new System.Action<global::FoodApp.Shared.Enums.QuantityType?>(OnValueChanged))));
-            __builder.AddComponentParameter(2, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::FoodApp.Shared.Enums.QuantityType?>(Value));
-            __builder.AddComponentParameter(3, "Variant", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::MudBlazor.Variant>(Variant));
-            __builder.AddComponentParameter(4, "Label", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Label));
-            __builder.AddAttribute(5, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+            if (IsNullable)
             {
-                if (IsNullable)
-                {
-                    {
-                        __builder2.OpenComponent<global::MudBlazor.MudSelectItem<global::FoodApp.Shared.Enums.QuantityType?>>(6);
-                        __builder2.AddComponentParameter(7, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::FoodApp.Shared.Enums.QuantityType?>(((global::FoodApp.Shared.Enums.QuantityType?)null)));
-                        __builder2.AddAttribute(8, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
-                        {
-                            __builder3.AddContent(9, FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("SelectAUnit", UserContext));
-                        }
-                        ));
-                        __builder2.CloseComponent();
-                    }
-                }
-                {
-                    __builder2.OpenComponent<global::MudBlazor.MudSelectItem<global::FoodApp.Shared.Enums.QuantityType?>>(10);
-                    __builder2.AddComponentParameter(11, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::FoodApp.Shared.Enums.QuantityType?>(((global::FoodApp.Shared.Enums.QuantityType?)QuantityType.Cup)));
-                    __builder2.AddAttribute(12, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
-                    {
-                        __builder3.AddContent(13, FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("Cup", UserContext));
-                    }
-                    ));
-                    __builder2.CloseComponent();
-                    __builder2.AddMarkupContent(14, "\n    ");
-                    __builder2.OpenComponent<global::MudBlazor.MudSelectItem<global::FoodApp.Shared.Enums.QuantityType?>>(15);
-                    __builder2.AddComponentParameter(16, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::FoodApp.Shared.Enums.QuantityType?>(((global::FoodApp.Shared.Enums.QuantityType?)QuantityType.Gram)));
-                    __builder2.AddAttribute(17, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
-                    {
-                        __builder3.AddContent(18, FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("Gram", UserContext));
-                    }
-                    ));
-                    __builder2.CloseComponent();
-                    __builder2.AddMarkupContent(19, "\n    ");
-                    __builder2.OpenComponent<global::MudBlazor.MudSelectItem<global::FoodApp.Shared.Enums.QuantityType?>>(20);
-                    __builder2.AddComponentParameter(21, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::FoodApp.Shared.Enums.QuantityType?>(((global::FoodApp.Shared.Enums.QuantityType?)QuantityType.Ml)));
-                    __builder2.AddAttribute(22, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
-                    {
-                        __builder3.AddContent(23, FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("Milliliter", UserContext));
-                    }
-                    ));
-                    __builder2.CloseComponent();
-                    __builder2.AddMarkupContent(24, "\n    ");
-                    __builder2.OpenComponent<global::MudBlazor.MudSelectItem<global::FoodApp.Shared.Enums.QuantityType?>>(25);
-                    __builder2.AddComponentParameter(26, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::FoodApp.Shared.Enums.QuantityType?>(((global::FoodApp.Shared.Enums.QuantityType?)QuantityType.Oz)));
-                    __builder2.AddAttribute(27, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
-                    {
-                        __builder3.AddContent(28, FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("Ounce", UserContext));
-                    }
-                    ));
-                    __builder2.CloseComponent();
-                    __builder2.AddMarkupContent(29, "\n    ");
-                    __builder2.OpenComponent<global::MudBlazor.MudSelectItem<global::FoodApp.Shared.Enums.QuantityType?>>(30);
-                    __builder2.AddComponentParameter(31, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::FoodApp.Shared.Enums.QuantityType?>(((global::FoodApp.Shared.Enums.QuantityType?)QuantityType.Tbsp)));
-                    __builder2.AddAttribute(32, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
-                    {
-                        __builder3.AddContent(33, FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("Tablespoon", UserContext));
-                    }
-                    ));
-                    __builder2.CloseComponent();
-                    __builder2.AddMarkupContent(34, "\n    ");
-                    __builder2.OpenComponent<global::MudBlazor.MudSelectItem<global::FoodApp.Shared.Enums.QuantityType?>>(35);
-                    __builder2.AddComponentParameter(36, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::FoodApp.Shared.Enums.QuantityType?>(((global::FoodApp.Shared.Enums.QuantityType?)QuantityType.Tsp)));
-                    __builder2.AddAttribute(37, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
-                    {
-                        __builder3.AddContent(38, FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("Teaspoon", UserContext));
-                    }
-                    ));
-                    __builder2.CloseComponent();
-                    __builder2.AddMarkupContent(39, "\n    ");
-                    __builder2.OpenComponent<global::MudBlazor.MudSelectItem<global::FoodApp.Shared.Enums.QuantityType?>>(40);
-                    __builder2.AddComponentParameter(41, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::FoodApp.Shared.Enums.QuantityType?>(((global::FoodApp.Shared.Enums.QuantityType?)QuantityType.Unit)));
-                    __builder2.AddAttribute(42, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
-                    {
-                        __builder3.AddContent(43, FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("Unit", UserContext));
-                    }
-                    ));
-                    __builder2.CloseComponent();
-                    __builder2.AddMarkupContent(44, "\n    ");
-                    __builder2.OpenComponent<global::MudBlazor.MudSelectItem<global::FoodApp.Shared.Enums.QuantityType?>>(45);
-                    __builder2.AddComponentParameter(46, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::FoodApp.Shared.Enums.QuantityType?>(((global::FoodApp.Shared.Enums.QuantityType?)QuantityType.Kg)));
-                    __builder2.AddAttribute(47, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
-                    {
-                        __builder3.AddContent(48, FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("Kilogram", UserContext));
-                    }
-                    ));
-                    __builder2.CloseComponent();
-                    __builder2.AddMarkupContent(49, "\n    ");
-                    __builder2.OpenComponent<global::MudBlazor.MudSelectItem<global::FoodApp.Shared.Enums.QuantityType?>>(50);
-                    __builder2.AddComponentParameter(51, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::FoodApp.Shared.Enums.QuantityType?>(((global::FoodApp.Shared.Enums.QuantityType?)QuantityType.Lb)));
-                    __builder2.AddAttribute(52, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
-                    {
-                        __builder3.AddContent(53, FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("Pound", UserContext));
-                    }
-                    ));
-                    __builder2.CloseComponent();
-                    __builder2.AddMarkupContent(54, "\n    ");
-                    __builder2.OpenComponent<global::MudBlazor.MudSelectItem<global::FoodApp.Shared.Enums.QuantityType?>>(55);
-                    __builder2.AddComponentParameter(56, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::FoodApp.Shared.Enums.QuantityType?>(((global::FoodApp.Shared.Enums.QuantityType?)QuantityType.Liter)));
-                    __builder2.AddAttribute(57, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
-                    {
-                        __builder3.AddContent(58, FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("Liter", UserContext));
-                    }
-                    ));
-                    __builder2.CloseComponent();
-                }
+                items.OpenComponent<MudSelectItem<QuantityType?>>(6);
+                items.AddComponentParameter(7, "Value", (QuantityType?)null);
+                items.AddAttribute(8, "ChildContent", (RenderFragment)(text => text.AddContent(9, LanguagesExtensions.Txt("SelectAUnit", UserContext))));
+                items.CloseComponent();
             }
-            ));
-            __builder.CloseComponent();
-        }
+            items.OpenComponent<MudSelectItem<QuantityType?>>(10);
+            items.AddComponentParameter(11, "Value", QuantityType.Cup);
+            items.AddAttribute(12, "ChildContent", (RenderFragment)(text => text.AddContent(13, LanguagesExtensions.Txt("Cup", UserContext))));
+            items.CloseComponent();
+            items.AddMarkupContent(14, "\n    ");
+            items.OpenComponent<MudSelectItem<QuantityType?>>(15);
+            items.AddComponentParameter(16, "Value", QuantityType.Gram);
+            items.AddAttribute(17, "ChildContent", (RenderFragment)(text => text.AddContent(18, LanguagesExtensions.Txt("Gram", UserContext))));
+            items.CloseComponent();
+            items.AddMarkupContent(19, "\n    ");
+            items.OpenComponent<MudSelectItem<QuantityType?>>(20);
+            items.AddComponentParameter(21, "Value", QuantityType.Ml);
+            items.AddAttribute(22, "ChildContent", (RenderFragment)(text => text.AddContent(23, LanguagesExtensions.Txt("Milliliter", UserContext))));
+            items.CloseComponent();
+            items.AddMarkupContent(24, "\n    ");
+            items.OpenComponent<MudSelectItem<QuantityType?>>(25);
+            items.AddComponentParameter(26, "Value", QuantityType.Oz);
+            items.AddAttribute(27, "ChildContent", (RenderFragment)(text => text.AddContent(28, LanguagesExtensions.Txt("Ounce", UserContext))));
+            items.CloseComponent();
+            items.AddMarkupContent(29, "\n    ");
+            items.OpenComponent<MudSelectItem<QuantityType?>>(30);
+            items.AddComponentParameter(31, "Value", QuantityType.Tbsp);
+            items.AddAttribute(32, "ChildContent", (RenderFragment)(text => text.AddContent(33, LanguagesExtensions.Txt("Tablespoon", UserContext))));
+            items.CloseComponent();
+            items.AddMarkupContent(34, "\n    ");
+            items.OpenComponent<MudSelectItem<QuantityType?>>(35);
+            items.AddComponentParameter(36, "Value", QuantityType.Tsp);
+            items.AddAttribute(37, "ChildContent", (RenderFragment)(text => text.AddContent(38, LanguagesExtensions.Txt("Teaspoon", UserContext))));
+            items.CloseComponent();
+            items.AddMarkupContent(39, "\n    ");
+            items.OpenComponent<MudSelectItem<QuantityType?>>(40);
+            items.AddComponentParameter(41, "Value", QuantityType.Unit);
+            items.AddAttribute(42, "ChildContent", (RenderFragment)(text => text.AddContent(43, LanguagesExtensions.Txt("Unit", UserContext))));
+            items.CloseComponent();
+            items.AddMarkupContent(44, "\n    ");
+            items.OpenComponent<MudSelectItem<QuantityType?>>(45);
+            items.AddComponentParameter(46, "Value", QuantityType.Kg);
+            items.AddAttribute(47, "ChildContent", (RenderFragment)(text => text.AddContent(48, LanguagesExtensions.Txt("Kilogram", UserContext))));
+            items.CloseComponent();
+            items.AddMarkupContent(49, "\n    ");
+            items.OpenComponent<MudSelectItem<QuantityType?>>(50);
+            items.AddComponentParameter(51, "Value", QuantityType.Lb);
+            items.AddAttribute(52, "ChildContent", (RenderFragment)(text => text.AddContent(53, LanguagesExtensions.Txt("Pound", UserContext))));
+            items.CloseComponent();
+            items.AddMarkupContent(54, "\n    ");
+            items.OpenComponent<MudSelectItem<QuantityType?>>(55);
+            items.AddComponentParameter(56, "Value", QuantityType.Liter);
+            items.AddAttribute(57, "ChildContent", (RenderFragment)(text => text.AddContent(58, LanguagesExtensions.Txt("Liter", UserContext))));
+            items.CloseComponent();
+        }));
+        builder.CloseComponent();
     }
 }
