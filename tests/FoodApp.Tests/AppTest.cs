@@ -83,7 +83,7 @@ public abstract class AppTest : BunitContext, IDisposable
 
     protected static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
-    /// <summary>The app's own clients, for what a test sets up before the job it tries.</summary>
+    /// <summary>The app's own clients, for what a test sets up before the page it tries.</summary>
     protected async Task<Hubs> Clients()
     {
         var hubs = new Hubs(Navigation, UserContext, Services.GetRequiredService<IMemoryCache>(), Services.GetRequiredService<ISnackbar>());

@@ -7,7 +7,7 @@ using MudBlazor;
 
 namespace FoodApp.Tests;
 
-/// <summary>The refusals that the jobs rest on.</summary>
+/// <summary>What the app refuses (log in, sign-up, reset, empty names, a refusal with no body) and how it says so.</summary>
 public class ErrorPathTests : AppTest
 {
     [Fact]

@@ -7,7 +7,7 @@ using FoodApp.Shared.Interfaces;
 
 namespace FoodApp.Tests;
 
-/// <summary>The shared library's rules that the jobs rest on.</summary>
+/// <summary>The shared library's rules: conversion, formatting, nutrition, pricing and texts.</summary>
 public class SharedRulesTests
 {
     private static readonly UserContext French = new() { User = new UserAuthDto { Language = "fr" } };
