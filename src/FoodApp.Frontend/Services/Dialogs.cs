@@ -18,14 +18,14 @@ namespace FoodApp.Frontend.Services
             var parameters = new DialogParameters();
             parameters.Add("Ingredients", Ingredients);
             parameters.Add("KitchenId", KitchenId);
-            var dialog = await DialogService.ShowAsync<GenerateRecipeDialog>(FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("GenerateARecipe", userContext), parameters, options);
+            await DialogService.ShowAsync<GenerateRecipeDialog>(FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("GenerateARecipe", userContext), parameters, options);
         }
         public static async Task ShowImportRecipeFromImagesDialog(UserContext userContext, IDialogService DialogService, int KitchenId)
         {
             var options = new DialogOptions { FullWidth = true, BackdropClick = false };
             var parameters = new DialogParameters<ImportRecipeFromImagesDialog>();
             parameters.Add(x => x.KitchenId, KitchenId);
-            var dialog = await DialogService.ShowAsync<ImportRecipeFromImagesDialog>(FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("SelectOneOrMoreImages", userContext), parameters, options);
+            await DialogService.ShowAsync<ImportRecipeFromImagesDialog>(FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("SelectOneOrMoreImages", userContext), parameters, options);
         }
 
         //MENUS
@@ -74,7 +74,7 @@ namespace FoodApp.Frontend.Services
             DialogOptions options = new() { BackdropClick = false, CloseButton = false, CloseOnEscapeKey = false };
             var parameters = new DialogParameters { { "Recipe", recipe } };
             var dialog = await dialogService.ShowAsync<EditRecipeImageDialog>(FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("ModifyRecipeImage", userContext), parameters, options);
-            var res = await dialog.Result;
+            await dialog.Result;
         }
 
         //Ingredients
@@ -98,7 +98,7 @@ namespace FoodApp.Frontend.Services
             var parameters = new DialogParameters<FixIngredientsDialog> { { x=>x.KitchenId, kitchenId }, { x => x.Ingredients, ingredients } };
             var options = new DialogOptions { FullWidth = true, CloseButton = true, BackdropClick = false };
             var dialog = await dialogService.ShowAsync<FixIngredientsDialog>(FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("ReplaceIngredientsInRecipes", userContext), parameters, options);
-            var result = await dialog.Result;
+            await dialog.Result;
         }
 
         //KITCHENS
@@ -121,7 +121,7 @@ namespace FoodApp.Frontend.Services
             var parameters = new DialogParameters<ShareKitchenDialog>(); // parameters
             parameters.Add(x => x.kitchen, kitchen);
             var dialog = await dialogService.ShowAsync<ShareKitchenDialog>(FoodApp.Shared.Interfaces.LanguagesExtensions.Txt("ShareAKitchen", userContext), parameters, options); // dlg title and options
-            var result = await dialog.Result;
+            await dialog.Result;
         }
 
         public static async Task ShowChangePasswordDialog(UserContext userContext, IDialogService dialogService)

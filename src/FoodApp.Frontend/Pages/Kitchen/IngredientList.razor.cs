@@ -102,10 +102,10 @@ public partial class IngredientList
         switch (operationType)
         {
             case OperationType.Create:    
-                var tempList = Kitchen.Ingredients.Select(i => i.Name).ToList();
-                tempList.Add(updatedIngredient.Name);
+                var names = Kitchen.Ingredients.Select(i => i.Name).ToList();
+                names.Add(updatedIngredient.Name);
 
-                var index = tempList.OrderBy(i => i).ToList().IndexOf(updatedIngredient.Name);
+                var index = names.OrderBy(i => i).ToList().IndexOf(updatedIngredient.Name);
                 Kitchen.Ingredients.Insert(index, updatedIngredient);
                 break;
             case OperationType.Update:

@@ -48,7 +48,7 @@ namespace FoodApp.Frontend.Components.Dialogs
             ingredientsDropItems = Ingredients.Select(i => new IngredientDropItem()
             {
                 Ingredient = i,
-                Id = "available"
+                Dropzone = "available"
             }).ToList();
         }
 
@@ -57,19 +57,19 @@ namespace FoodApp.Frontend.Components.Dialogs
             var filteredIngredients = ingredientsDropItems;
             if (includeOnlyIngredientsInStock)
                 filteredIngredients = filteredIngredients.Where(i =>
-                    i.Ingredient.QuantityInStock > 0 || i.Id == "selected").ToList();
+                    i.Ingredient.QuantityInStock > 0 || i.Dropzone == "selected").ToList();
             if (!string.IsNullOrEmpty(ingredientSearchQuery))
                 filteredIngredients = filteredIngredients.Where(i =>
                     i.Ingredient.Name.Contains(ingredientSearchQuery, StringComparison.OrdinalIgnoreCase) ||
                     (i.Ingredient.Category?.Contains(ingredientSearchQuery, StringComparison.OrdinalIgnoreCase) ??
                      false) ||
-                    i.Id == "selected").ToList();
+                    i.Dropzone == "selected").ToList();
             return filteredIngredients;
         }
 
         private void ItemUpdated(MudItemDropInfo<IngredientDropItem> dropItem)
         {
-            dropItem.Item!.Id = dropItem.DropzoneIdentifier;
+            dropItem.Item!.Dropzone = dropItem.DropzoneIdentifier;
         }
 
         // start filter section
@@ -90,7 +90,7 @@ namespace FoodApp.Frontend.Components.Dialogs
 
         private async Task FixIngredients()
         {
-            var ingredientIdsToReplace = ingredientsDropItems.Where(i => i.Id == "selected").Select(i => i.Ingredient.Id)
+            var ingredientIdsToReplace = ingredientsDropItems.Where(i => i.Dropzone == "selected").Select(i => i.Ingredient.Id)
                 .ToList();
             var repReq = new IKitchenBff.FixIngredientInput
             {
@@ -122,7 +122,7 @@ namespace FoodApp.Frontend.Components.Dialogs
         public class IngredientDropItem
         {
             public Ingredient Ingredient { get; set; }
-            public string Id { get; set; }
+            public string Dropzone { get; set; }
         }
     }
 }
