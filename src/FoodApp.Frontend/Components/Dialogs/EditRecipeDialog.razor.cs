@@ -1,5 +1,3 @@
-#pragma warning disable 1591
-
 namespace FoodApp.Frontend.Components.Dialogs
 {
     using System;
@@ -30,7 +28,6 @@ namespace FoodApp.Frontend.Components.Dialogs
     using FoodApp.Frontend.Components.General;
     using FoodApp.Frontend.Services;
     using MudBlazor;
-    using static System.Net.Mime.MediaTypeNames;
     public class EditRecipeDialog : ComponentBase
     {
         [CascadingParameter] private MudDialogInstance MudDialog { get; set; }
@@ -380,4 +377,3 @@ namespace FoodApp.Frontend.Components.Dialogs
         }
     }
 }
-#pragma warning restore 1591
