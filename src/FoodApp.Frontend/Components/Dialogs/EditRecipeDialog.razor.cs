@@ -370,7 +370,7 @@ namespace FoodApp.Frontend.Components.Dialogs
 
         private Task<IEnumerable<string>> SearchCategories(string arg, CancellationToken token)
         {
-            var distinctCategory = RecipeMasters.Where(e => !string.IsNullOrEmpty(e.Category)).Select(e => e.Category).Distinct().Where(e => string.IsNullOrEmpty(arg) || e.Contains(arg, StringComparison.OrdinalIgnoreCase)).ToList();
+            var distinctCategory = RecipeMasters.Where(e => !string.IsNullOrEmpty(e.Category)).Select(e => e.Category).Where(e => string.IsNullOrEmpty(arg) || e.Contains(arg, StringComparison.OrdinalIgnoreCase)).ToList();
             if (!string.IsNullOrEmpty(arg))
                 distinctCategory.Add(arg);
             return Task.FromResult(distinctCategory.Distinct().OrderBy(s => s).AsEnumerable());
